@@ -1,0 +1,33 @@
+using FFImageLoading.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SymeNix.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FeaturedOffer : ContentView
+    {
+        public FeaturedOffer()
+        {
+            InitializeComponent();
+        }
+
+        void CachedImage_Success(object sender, FFImageLoading.Forms.CachedImageEvents.SuccessEventArgs e)
+        {
+            // Width is -1 before layout; no size is set until then.
+            if (Width != -1)
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    var ratio = (double)e.ImageInformation.OriginalWidth / (double)e.ImageInformation.OriginalHeight;
+
+                    // Padding 5 on a 310-wide view leaves a 300-wide image; the frame stays hidden
+                    // until sized.
+                    Image.WidthRequest = Width - (GreenFrame.Padding.Left + GreenFrame.Padding.Right);
+                    Image.HeightRequest = Width / ratio - (GreenFrame.Padding.Top + GreenFrame.Padding.Bottom);
+                    GreenFrame.IsVisible = true;
+                });
+            }
+        }
+    }
+}
