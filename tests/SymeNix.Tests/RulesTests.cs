@@ -1,0 +1,39 @@
+using System;
+using SymeNix.Common;
+using SymeNix.Common.Config;
+using SymeNix.Common.Helpers;
+using Xunit;
+
+namespace SymeNix.Tests
+{
+    /// <summary>The small rules that sign-in, registration and the API calls rest on.</summary>
+    public class RulesTests
+    {
+        [Theory]
+        [InlineData("member@example.com", true)]
+        [InlineData("", false)]
+        [InlineData("   ", false)]
+        [InlineData("not-an-email", false)]
+        [InlineData("Name <member@example.com>", false)]
+        public void EmailIsValidOnlyWhenItParsesUnchanged(string email, bool valid)
+        {
+            Assert.Equal(valid, EmailUtilities.IsValidEmail(email));
+        }
+
+        [Fact]
+        public void ConfigTakesTheLiveValue()
+        {
+            Assert.Equal("https://mobile-api-live.example/", ZaltedexConfig.ApiBaseUrl);
+        }
+
+        [Fact]
+        public void GuardRejectsBlankStringsAndWrongLengths()
+        {
+            Assert.Throws<ArgumentNullException>(() => Guard.AgainstEmptyString(" ", "v"));
+            Assert.Throws<ArgumentException>(() => Guard.AgainstStringLength("12345", 4, "v"));
+            Guard.AgainstStringLength("1234", 4, "v");
+            Guard.AgainstArrayNullOrEmpty(null, "v");
+            Assert.Throws<ArgumentNullException>(() => Guard.AgainstArrayNullOrEmpty(new byte[0], "v"));
+        }
+    }
+}
