@@ -1,0 +1,34 @@
+// Stand-in for Prism.Core's BindableBase (Prism is not served here): property change notification.
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Prism.Mvvm
+{
+    public abstract class BindableBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(storage, value))
+                return false;
+            storage = value;
+            RaisePropertyChanged(propertyName);
+            return true;
+        }
+
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
+            OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
+
+        protected virtual void OnPropertyChanged(PropertyChangedEventArgs args) => PropertyChanged?.Invoke(this, args);
+    }
+}
+
+namespace Prism.Events
+{
+    /// <summary>Only its namespace is imported by the app.</summary>
+    public interface IEventAggregator
+    {
+    }
+}
