@@ -43,16 +43,3 @@ namespace Prism.Plugin.Popups
         }
     }
 }
-
-namespace Prism.Navigation
-{
-    public static class PopupExtensions
-    {
-        public static async Task<INavigationResult> ClearPopupStackAsync(this INavigationService navigationService, bool animate = true)
-        {
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAllAsync(animate);
-            return new NavigationResult { Success = true };
-        }
-    }
-}

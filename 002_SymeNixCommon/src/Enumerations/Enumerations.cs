@@ -25,7 +25,8 @@ namespace SymeNix.Common.Enumerations
 		NoAction = 0,
 		RequestUpdateAccountPhoto = 1,
 		RequestUpdateId = 2,
-		RequestUpdateVideo = 4
+		RequestUpdateVideo = 4,
+		WritePhysicalNumberOnIdCard = 8
 	}
 
 	public enum MobileVerificationRejectionReason
@@ -65,6 +66,8 @@ namespace SymeNix.Common.Enumerations
 	/// </summary>
 	public enum MemberLevel
 	{
+		[Description("Black.png")]
+		Black = 0,
 		[Description("Member.png")]
 		Member = 1,
 		[Description("Silver.png")]

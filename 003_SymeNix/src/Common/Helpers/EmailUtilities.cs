@@ -4,7 +4,7 @@ namespace SymeNix.Common.Helpers
     public static class EmailUtilities
     {
         //https://stackoverflow.com/questions/1373100/how-to-add-validation-to-textbox-in-windows-phone-7
-        public static bool IsValidEmail(string email)
+        public static bool IsValidEmail(this string email)
         {
             // Null, empty and whitespace-only input is invalid without parsing.
             if (string.IsNullOrWhiteSpace(email))

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
 
 using Rg.Plugins.Popup.Services;
-using SymeNix.Features.PopUp;
 using SymeNix.Commands;
 using Prism.Commands;
 

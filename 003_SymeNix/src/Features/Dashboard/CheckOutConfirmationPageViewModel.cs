@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SymeNix.Commands;
+using SymeNix.Common.Enumerations;
 using SymeNix.Common.ViewModels;
 using SymeNix.Models;
 using SymeNix.Services.Account;
@@ -97,7 +98,7 @@ namespace SymeNix.Features.Dashboard
             _amount = _basket.IsOfferCheckOut ? _basket.SelectedOffer.Value : _basket.TopUpAmount;
 
             // With no selected offer, as in a plain top-up, the unit falls back to "Credits".
-            Unit = _basket.SelectedOffer?.BalanceType == (long)BalanceType.Minutes ? "Minutes" : "Credits";
+            Unit = _basket.SelectedOffer?.BalanceType == (long)BalanceType.Tanning ? "Minutes" : "Credits";
         }
 
         public AnalyticsDelegateCommand OnAppearingCommand { get; }

@@ -10,8 +10,6 @@ using SymeNix.Commands;
 using SymeNix.Common;
 using SymeNix.Common.ViewModels;
 using SymeNix.Controls.Payment;
-using SymeNix.Events;
-using SymeNix.Features.Dashboard.CheckOut;
 using SymeNix.Features.Dashboard.Tabs.Profile.PaymentDetails;
 using SymeNix.Models;
 using SymeNix.Services.Account;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SymeNix.Commands;
-using SymeNix.Common.Mappings;
 using SymeNix.Common.ViewModels;
 using SymeNix.Models;
 using SymeNix.Services.Account;

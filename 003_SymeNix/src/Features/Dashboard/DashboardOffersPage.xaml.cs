@@ -1,5 +1,4 @@
 using SymeNix.Controls;
-using SymeNix.Features.Base;
 using Prism;
 using Prism.Ioc;
 using Xamarin.Forms;

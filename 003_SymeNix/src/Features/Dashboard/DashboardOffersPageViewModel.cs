@@ -1,14 +1,9 @@
 using System;
 using Acr.UserDialogs;
-using SymeNix.Builders;
 using SymeNix.Commands;
 using SymeNix.Extensions;
-using SymeNix.Extensions.Navigation;
 using SymeNix.Extensions.Types;
-using SymeNix.Features.Dashboard.ViewModels;
 using SymeNix.Features.Register;
-using SymeNix.Helper;
-using SymeNix.Manager;
 using SymeNix.Models;
 using SymeNix.Services.Account;
 using SymeNix.Services.UserInteraction;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using SymeNix.Commands;
-using SymeNix.Common.Models;
 using SymeNix.Common.ViewModels;
 using SymeNix.Extensions;
 using SymeNix.Extensions.Types;

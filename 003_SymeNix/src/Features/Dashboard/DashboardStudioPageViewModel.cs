@@ -44,8 +44,8 @@ namespace SymeNix.Features.Dashboard
             set { if (Equals(SummaryItems, value)) return; _summaryItems = value; this.Raise(() => SummaryItems); }
         }
 
-        private Map _formsMap;
-        public Map FormsMap
+        private Xamarin.Forms.Maps.Map _formsMap;
+        public Xamarin.Forms.Maps.Map FormsMap
         {
             get => _formsMap;
             set { if (Equals(_formsMap, value)) return; _formsMap = value; this.Raise(() => FormsMap); }

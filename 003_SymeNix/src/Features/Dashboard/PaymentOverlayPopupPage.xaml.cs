@@ -1,4 +1,3 @@
-using SymeNix.Common.Controls.Dynamics;
 using SymeNix.Controls.Payment;
 using System;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using SymeNix.ViewModels;
 using Prism.Ioc;
 using Prism;
 using Xamarin.CommunityToolkit.Effects;

@@ -6,7 +6,6 @@ using Rg.Plugins.Popup.Services;
 using System.Collections.Generic;
 using System;
 using Acr.UserDialogs;
-using SymeNix.Features.AgeVerification.Stages;
 using SymeNix.Features.AgeVerification.Services;
 using Prism.Navigation;
 using Xamarin.Essentials;

@@ -7,7 +7,6 @@ using SymeNix.Models;
 using SymeNix.Services.Account;
 using SymeNix.Services.Settings;
 using SymeNix.Services.UserInteraction;
-using SymeNix.Validation;
 using Prism.Navigation;
 using System;
 using System.Threading.Tasks;

@@ -228,7 +228,7 @@ namespace SymeNix.Services.Account
 
             // The streak is cast straight to the message enum, so a streak with no named member
             // makes GetEnumDescription return null.
-            profileFromSettings.MemberLevelMessage = profile.TanningStreak == 0 ? GetEnumDescription(MemberLevelMessages.Zero)
+            profileFromSettings.MemberLevelMessage = profile.TanningStreak == 0 ? GetEnumDescription(MemberLevelMessages.Streak0)
                 : GetEnumDescription((MemberLevelMessages)profile.TanningStreak);
 
             profileFromSettings.MembershipLevelString = profile.MembershipLevelID == 0 ? Enum.GetName(typeof(MemberLevel), MemberLevel.Black).ToString().ToUpper() 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using SymeNix.Common.Enumerations;
-using SymeNix.Common.Models.Zaltedex.v2.Responses;
 using SymeNix.Models;
 
 namespace SymeNix.Services.Account
@@ -43,26 +42,26 @@ namespace SymeNix.Services.Account
         /// </summary>
         public string FullName => FirstName + " " + LastName;
         /// <summary>
-        /// A rejected attempt does not count as required here; only NotSubmitted does.
+        /// A rejected attempt does not count as required here; only Required does.
         /// </summary>
-        public bool IsVerificationRequired => VerificationStatus == MobileVerificationStatus.NotSubmitted;
+        public bool IsVerificationRequired => VerificationStatus == MobileVerificationStatus.Required;
         public bool UserDismissedAgeVerificationCompleteNotification { get; set; }
         /// <summary>
-        /// Equals(None) means no request flags at all, so any pending request hides the approved
+        /// Equals(NoAction) means no request flags at all, so any pending request hides the approved
         /// notice.
         /// </summary>
         public bool ShowAgeVerificationApprovedNotification =>
             !IsGuest
             && !UserDismissedAgeVerificationCompleteNotification
             && VerificationStatus == MobileVerificationStatus.Approved
-            && AppRequest.Equals(MobileAppRequest.None);
+            && AppRequest.Equals(MobileAppRequest.NoAction);
         /// <summary>
         /// This matches only when profile picture is the sole request. Combined with any other
         /// flag, it is false.
         /// </summary>
         public bool ShowRequestUpdateProfilePictureNotification =>
             !IsGuest
-            && AppRequest.Equals(MobileAppRequest.UpdateProfilePicture);
+            && AppRequest.Equals(MobileAppRequest.RequestUpdateAccountPhoto);
         /// <summary>
         /// For an approved member this shows only when all three requests are set at once. Any
         /// subset of them leaves it false.
@@ -71,14 +70,14 @@ namespace SymeNix.Services.Account
             !IsGuest
             && (VerificationStatus == MobileVerificationStatus.Rejected
                 || (VerificationStatus == MobileVerificationStatus.Approved
-                    && AppRequest.HasFlag(MobileAppRequest.UploadAcceptedIdentificationDocument)
-                    && AppRequest.HasFlag(MobileAppRequest.UpdateProfilePicture)
+                    && AppRequest.HasFlag(MobileAppRequest.RequestUpdateId)
+                    && AppRequest.HasFlag(MobileAppRequest.RequestUpdateAccountPhoto)
                     && AppRequest.HasFlag(MobileAppRequest.WritePhysicalNumberOnIdCard)));
         public string AgeVerificationNotificationText
         {
             get
             {
-                if (VerificationStatus == MobileVerificationStatus.NotSubmitted)
+                if (VerificationStatus == MobileVerificationStatus.Required)
                     return "Please verify your age";
                 if (VerificationStatus == MobileVerificationStatus.Rejected)
                     return "Age verification failed";
@@ -87,7 +86,7 @@ namespace SymeNix.Services.Account
                 // An approved member with any request flag gets the action-needed text.
                 if (VerificationStatus == MobileVerificationStatus.Approved)
                 {
-                    if (AppRequest.Equals(MobileAppRequest.None))
+                    if (AppRequest.Equals(MobileAppRequest.NoAction))
                         return "Account verified, ready to use";
                     else
                         return "Age verification: action needed";

@@ -3,14 +3,9 @@ using AutoMapper;
 using SymeNix.Commands;
 using SymeNix.Controls;
 using SymeNix.Extensions.Types;
-using SymeNix.Features.Account.Services;
-using SymeNix.Features.AgeVerification.Pages;
 using SymeNix.Features.AgeVerification.Services;
-using SymeNix.Features.Bookings.Contracts.View;
-using SymeNix.Features.Bookings.PlatformSpecific;
 using SymeNix.Models;
 using SymeNix.Services.Authentication;
-using SymeNix.Services.Caching;
 using SymeNix.Services.UserInteraction;
 
 using Newtonsoft.Json;

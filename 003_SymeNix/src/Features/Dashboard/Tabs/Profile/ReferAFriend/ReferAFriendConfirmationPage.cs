@@ -2,7 +2,6 @@ using Prism;
 using Prism.Services;
 using Prism.Ioc;
 using SymeNix.Features.Dashboard;
-using SymeNix.ViewModels;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

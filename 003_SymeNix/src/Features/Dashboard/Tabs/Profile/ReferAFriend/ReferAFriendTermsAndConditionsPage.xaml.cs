@@ -1,4 +1,3 @@
-using SymeNix.Common.ViewModels.ReferAFriend;
 using Prism;
 using Prism.Ioc;
 using Xamarin.Forms;

@@ -1,0 +1,7 @@
+namespace SymeNix.Services.DeviceInfo
+{
+    public interface IDeviceInfoService
+    {
+        string DeviceUniqueId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SymeNix.Services.NetworkConnectivity
+{
+    public interface IConnectivityService
+    {
+        bool HasInternetAccess { get; }
+    }
+}
