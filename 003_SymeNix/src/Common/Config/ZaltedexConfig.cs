@@ -31,8 +31,11 @@ namespace SymeNix.Common.Config
                    Live = "<stripe-publishable-key-live>",
                });
 
+        /// <summary>
+        /// SYMENIX_API_BASE_URL points the app at another server; without it the setting below stands.
+        /// </summary>
         public static string ApiBaseUrl =>
-               GetSettingValue(new ConfigSettingValue<string>()
+               System.Environment.GetEnvironmentVariable("SYMENIX_API_BASE_URL") ?? GetSettingValue(new ConfigSettingValue<string>()
                {
                    Debug = "http://10.0.2.2:21487/",
                    QA = "https://mobile-api-qa.example/",

@@ -1,4 +1,4 @@
-namespace SymeNix.Calls.Generated
+namespace SymeNix
 {
     using Microsoft.Rest;
     using Newtonsoft.Json;
@@ -6,9 +6,9 @@ namespace SymeNix.Calls.Generated
     using System;
     
     /// <summary>
-    /// SymeNix
+    /// SymeNixClient
     /// </summary>
-    public partial class SymeNix : ServiceClient<SymeNix>, ISymeNix
+    public partial class SymeNixClient : ServiceClient<SymeNixClient>, ISymeNixClient
     {
         /// <summary>
         /// The base URI of the service.
