@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SymeNix.Features.Dashboard
 {
-    [XamlFilePath("Features\\Dashboard\\CheckOut\\CheckOutConfirmationPage.xaml")]
     public partial class CheckOutConfirmationPage : ContentPage
     {
         public CheckOutConfirmationPage(bool isVoucherOnly = false)

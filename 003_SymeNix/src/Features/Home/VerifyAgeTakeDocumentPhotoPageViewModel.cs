@@ -7,6 +7,7 @@ using SymeNix.Controls;
 using SymeNix.Extensions;
 using SymeNix.Features.AgeVerification.Services;
 using SymeNix.Services.Account;
+using SymeNix.Features.Register;
 using SymeNix.Services.UserInteraction;
 
 using Prism.Navigation;

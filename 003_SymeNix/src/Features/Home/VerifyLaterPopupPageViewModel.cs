@@ -6,6 +6,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
+using SymeNix.Features.Register;
 using SymeNix.Services.UserInteraction;
 
 namespace SymeNix.Features.Home

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SymeNix.Features.Register
 {
-    [XamlFilePath("Features\\Register\\Pages\\Complete Registration\\RegisterRegistrationCompletedPage.xaml")]
     public partial class RegisterRegistrationCompletedPage : ContentPage
     {
         /// <summary>
