@@ -20,20 +20,9 @@ namespace Xamarin.CommunityToolkit.Behaviors
         public string Text { get; }
     }
 
-    /// <summary>Raises MaxLengthReached, and may drop the focus, once the Entry holds MaxLength characters.</summary>
-    public class MaxLengthReachedBehavior : Behavior<InputView>
+    /// <summary>A behaviour that follows the text of the InputView it is attached to.</summary>
+    public abstract class TextChangedBehavior : Behavior<InputView>
     {
-        public static readonly BindableProperty ShouldDismissKeyboardAutomaticallyProperty =
-            BindableProperty.Create(nameof(ShouldDismissKeyboardAutomatically), typeof(bool), typeof(MaxLengthReachedBehavior), false);
-
-        public bool ShouldDismissKeyboardAutomatically
-        {
-            get => (bool)GetValue(ShouldDismissKeyboardAutomaticallyProperty);
-            set => SetValue(ShouldDismissKeyboardAutomaticallyProperty, value);
-        }
-
-        public event EventHandler<MaxLengthReachedEventArgs> MaxLengthReached;
-
         protected override void OnAttachedTo(InputView bindable)
         {
             base.OnAttachedTo(bindable);
@@ -46,7 +35,24 @@ namespace Xamarin.CommunityToolkit.Behaviors
             base.OnDetachingFrom(bindable);
         }
 
-        private void OnTextChanged(object sender, TextChangedEventArgs e)
+        protected abstract void OnTextChanged(object sender, TextChangedEventArgs e);
+    }
+
+    /// <summary>Raises MaxLengthReached, and may drop the focus, once the Entry holds MaxLength characters.</summary>
+    public class MaxLengthReachedBehavior : TextChangedBehavior
+    {
+        public static readonly BindableProperty ShouldDismissKeyboardAutomaticallyProperty =
+            BindableProperty.Create(nameof(ShouldDismissKeyboardAutomatically), typeof(bool), typeof(MaxLengthReachedBehavior), false);
+
+        public bool ShouldDismissKeyboardAutomatically
+        {
+            get => (bool)GetValue(ShouldDismissKeyboardAutomaticallyProperty);
+            set => SetValue(ShouldDismissKeyboardAutomaticallyProperty, value);
+        }
+
+        public event EventHandler<MaxLengthReachedEventArgs> MaxLengthReached;
+
+        protected override void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             var view = (InputView)sender;
             if ((e.NewTextValue ?? string.Empty).Length < view.MaxLength)
@@ -59,7 +65,7 @@ namespace Xamarin.CommunityToolkit.Behaviors
 
     /// <summary>Formats the Entry's text to Mask: each UnMaskedCharacter takes the next typed character,
     /// every other mask character is put in as it stands.</summary>
-    public class MaskedBehavior : Behavior<InputView>
+    public class MaskedBehavior : TextChangedBehavior
     {
         public static readonly BindableProperty MaskProperty =
             BindableProperty.Create(nameof(Mask), typeof(string), typeof(MaskedBehavior));
@@ -79,19 +85,7 @@ namespace Xamarin.CommunityToolkit.Behaviors
             set => SetValue(UnMaskedCharacterProperty, value);
         }
 
-        protected override void OnAttachedTo(InputView bindable)
-        {
-            base.OnAttachedTo(bindable);
-            bindable.TextChanged += OnTextChanged;
-        }
-
-        protected override void OnDetachingFrom(InputView bindable)
-        {
-            bindable.TextChanged -= OnTextChanged;
-            base.OnDetachingFrom(bindable);
-        }
-
-        private void OnTextChanged(object sender, TextChangedEventArgs e)
+        protected override void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             var view = (InputView)sender;
             var masked = Apply(e.NewTextValue);
