@@ -270,13 +270,13 @@ namespace SymeNix
 			containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
 			containerRegistry.RegisterForNavigation<MessagePopupPage, MessagePopupPageViewModel>();
 
-			containerRegistry.RegisterForNavigation<RedeemVoucherPage, RedeemVoucherViewModel>();
+			containerRegistry.RegisterForNavigation<RedeemVoucherPage, CheckOutPageViewModel>();
 
 			containerRegistry.RegisterForNavigation<ReferAFriendConfirmationPage, ReferAFriendConfirmationPageViewModel>();
 			containerRegistry.RegisterForNavigation<ReferAFriendMobileNumberPage, ReferAFriendMobileNumberPageViewModel>();
 			containerRegistry.RegisterForNavigation<ReferAFriendTermsAndConditionsPage, ReferAFriendTermsAndConditionsPageViewModel>();
 
-			containerRegistry.RegisterForNavigation<RegisterCompleteRegistrationPage, RegisterCompleteRegistrationPageViewModel>();
+			containerRegistry.RegisterForNavigation<RegisterCompleteRegistrationPage, EmailNotVerifiedPageViewModel>();
 			containerRegistry.RegisterForNavigation<RegisterMobilePage, RegisterMobilePageViewModel>();
 			containerRegistry.RegisterForNavigation<RegisterPersonalDetailsPage, RegisterPersonalDetailsPageViewModel>();
 			containerRegistry.RegisterForNavigation<RegisterRegistrationCompletedPage, RegisterRegistrationCompletedPageViewModel>();

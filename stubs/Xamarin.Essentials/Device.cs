@@ -30,6 +30,8 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
+        public static string PackageName => Environment.GetEnvironmentVariable("SYMENIX_APP_PACKAGE") ?? "com.zaltedex.symenix";
+
         public static string VersionString => Environment.GetEnvironmentVariable("SYMENIX_APP_VERSION") ?? "1.0";
 
         public static string BuildString => Environment.GetEnvironmentVariable("SYMENIX_APP_BUILD") ?? "1";

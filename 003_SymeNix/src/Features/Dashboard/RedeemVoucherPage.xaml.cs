@@ -13,7 +13,7 @@ namespace SymeNix.Features.Dashboard
 
             // Every XAML binding on this page, including Dashboard.ContentMargin, reads this
             // container-resolved view model.
-            BindingContext = PrismApplicationBase.Current.Container.Resolve<RedeemVoucherViewModel>();
+            BindingContext = PrismApplicationBase.Current.Container.Resolve<CheckOutPageViewModel>();
         }
     }
 }

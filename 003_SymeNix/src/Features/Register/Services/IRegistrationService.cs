@@ -18,6 +18,8 @@ namespace SymeNix.Features.Register.Services
 
         Task<ApiResponseCreateAccountResult> CreateAccount(RegistrationDetailsViewModel registrationDetails);
 
+        Task<ApiResponseLoginResult> LoginToNewAccount();
+
         Task<ApiResponseSendSmsVerificationResult> SendVerificationCode(string phoneNumber, bool promptForLoginIfAlreadyRegistered = true);
 
         Task<ApiResponseVerifySmsCodeResult> VerifySmsCode(string phoneNumber, string code);
