@@ -1,11 +1,14 @@
 // Stand-in for Plugin.CurrentActivity (not served here): keeps the activity it was given.
+using Android.App;
+using Android.OS;
+
 namespace Plugin.CurrentActivity
 {
     public interface ICurrentActivity
     {
-        object Activity { get; }
+        Activity Activity { get; }
 
-        void Init(object activity, object bundle);
+        void Init(Activity activity, Bundle bundle);
     }
 
     public static class CrossCurrentActivity
@@ -14,9 +17,9 @@ namespace Plugin.CurrentActivity
 
         private sealed class CurrentActivityImplementation : ICurrentActivity
         {
-            public object Activity { get; private set; }
+            public Activity Activity { get; private set; }
 
-            public void Init(object activity, object bundle) => Activity = activity;
+            public void Init(Activity activity, Bundle bundle) => Activity = activity;
         }
     }
 }

@@ -1,13 +1,15 @@
 // Stand-in for Xamarin.Essentials' device features (its netstandard build throws on this machine).
-// The device is simulated: the app's version comes from SYMENIX_APP_VERSION / SYMENIX_APP_BUILD,
-// the location from SYMENIX_LOCATION ("latitude,longitude"), permissions are granted unless named
-// in SYMENIX_DENIED_PERMISSIONS, and what the app would open outside itself (links, maps, dialer,
+// The device is simulated: the app's package and version come from its AndroidManifest.xml, the
+// location from SYMENIX_LOCATION ("latitude,longitude"), permissions are granted unless named in
+// SYMENIX_DENIED_PERMISSIONS, and what the app would open outside itself (links, maps, dialer,
 // e-mail) is written to DeviceActions.Log and the console.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 
 namespace Xamarin.Essentials
 {
@@ -28,13 +30,27 @@ namespace Xamarin.Essentials
         }
     }
 
+    /// <summary>The app's package, read from the AndroidManifest.xml that the Android head ships beside it.</summary>
     public static class AppInfo
     {
-        public static string PackageName => Environment.GetEnvironmentVariable("SYMENIX_APP_PACKAGE") ?? "com.zaltedex.symenix";
+        private static readonly XNamespace Android = "http://schemas.android.com/apk/res/android";
 
-        public static string VersionString => Environment.GetEnvironmentVariable("SYMENIX_APP_VERSION") ?? "1.0";
+        private static XElement Manifest
+        {
+            get
+            {
+                var path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+                return File.Exists(path) ? XDocument.Load(path).Root : new XElement("manifest");
+            }
+        }
 
-        public static string BuildString => Environment.GetEnvironmentVariable("SYMENIX_APP_BUILD") ?? "1";
+        public static string PackageName => (string)Manifest.Attribute("package");
+
+        public static string VersionString => (string)Manifest.Attribute(Android + "versionName");
+
+        public static string BuildString => (string)Manifest.Attribute(Android + "versionCode");
+
+        public static void ShowSettingsUI() => DeviceActions.Record("AppInfo.ShowSettingsUI " + PackageName);
     }
 
     public static class VersionTracking

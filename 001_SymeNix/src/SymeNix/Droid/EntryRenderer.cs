@@ -6,6 +6,9 @@ using Android.Widget;
 using SymeNix.Sources;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(Entry), typeof(SymeNix.Droid.EntryRenderer))]
+
 namespace SymeNix.Droid
 {
     public class EntryRenderer : Xamarin.Forms.Platform.Android.EntryRenderer

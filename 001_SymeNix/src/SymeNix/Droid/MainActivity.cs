@@ -7,12 +7,12 @@ using Android.Net;
 using Android.OS;
 using Android.Runtime;
 using SymeNix.Features.Dashboard;
-using SymeNix.Services.Deeplink;
 using FFImageLoading.Forms.Platform;
 using Plugin.CurrentActivity;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Prism;
 using Prism.Ioc;
 using Acr.UserDialogs;
@@ -21,53 +21,11 @@ using Xamarin.Forms.Maps.Android;
 using SymeNix.Controls;
 using SymeNix.Controls.Payment;
 using SymeNix.Sources;
-using SymeNix.PageModels;
-using SymeNix.PageModels.Helpers;
-using SymeNix.PageModels.Consents;
-using SymeNix.PageModels.Insurance.BenefitsWithoutEligibility;
-using SymeNix.PageModels.Insurance;
-using SymeNix.PageModels.Insurance.Dependents;
-using SymeNix.PageModels.Insurance.GeneralHealth;
-using SymeNix.PageModels.Insurance.Evidences.PatientEvidences;
-using SymeNix.PageModels.Insurance.Benefits;
-using SymeNix.PageModels.Forms;
-using SymeNix.PageModels.Justification;
-using SymeNix.PageModels.Reimbursement;
-using SymeNix.PageModels.Users;
-using SymeNix.PageModels.Documents.Tracking;
-using SymeNix.PageModels.Documents.Archived;
-using SymeNix.PageModels.Home;
-using SymeNix.PageModels.Detail;
-using SymeNix.PageModels.Dashboard;
-using SymeNix.PageModels.Network;
-using SymeNix.PageModels.Biometric;
 using System;
-using IBuilder = SymeNix.Services.Chat.IBuilder;
-using SymeNix.PageModels.PresentCards;
 using SymeNix.Droid.Pages;
 using Xamarin.Forms.Internals;
 using ZXing.Net.Mobile.Forms.Android;
-using SymeNix.Features.SmartCard;
-using SymeNix.Features.Authentication;
-using SymeNix.PageModels.Settings;
-using SymeNix.Features.Authentication.BiometricSetup;
-using SymeNix.Features.Insurance.InsurancePatients;
-using SymeNix.Features.NetworkCenterV2.Clinic;
-using SymeNix.PageModels.AviDoctor;
-using SymeNix.Features.Authentication.Welcome;
-using SymeNix.PageModels.Chat;
-using SymeNix.Services.Chat;
-using SymeNix.PageModels.Offers;
-using SymeNix.Features.Consent.Consents.Partners;
-using SymeNix.Services.Telemetry;
-using SymeNix.Features.Telemedicine;
-using SymeNix.PageModels.BiometricReader;
 using Xamarin.CommunityToolkit.Extensions;
-using SymeNix.Features.Dashboard.Memberships.Statements.MemberInformations;
-using SymeNix.Features.Dashboard.Memberships.Statements.Payments;
-using SymeNix.ViewModels.Statements;
-using SymeNix.Features.TermsAndConditionsUpdateV2;
-using SymeNix.Features.Authentication.RegisterV2;
 
 namespace SymeNix.Droid
 {
@@ -207,7 +165,8 @@ namespace SymeNix.Droid
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             // Registered as a singleton, so one popup page serves the whole app lifetime; its
-            // constructor needs an Activity the container can resolve.
+            // constructor takes the current Activity, which is registered for it.
+            containerRegistry.RegisterInstance(CrossCurrentActivity.Current.Activity);
             containerRegistry.RegisterSingleton<IPaymentOverlayPopupPage, AndroidPaymentOverlayPopupPage>();
         }
     }

@@ -33,4 +33,17 @@ namespace SymeNix.Controls.Payment
     {
         public string id { get; set; }
     }
+
+    /// <summary>A platform's Google Pay request: on Android, the activity that starts it.</summary>
+    public interface IPaymentGoogleRequest
+    {
+    }
+
+    /// <summary>The wallet payments a platform offers; a missing one is null.</summary>
+    public class WindowPaymentRequest
+    {
+        public IPaymentGoogleRequest GooglePayRequest { get; set; }
+
+        public object ApplePayRequest { get; set; }
+    }
 }

@@ -1,13 +1,16 @@
+using AndroidX.Browser.CustomTabs;
 using SymeNix.Controls.Payment;
+using System;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
 using Android.Content;
 using Xamarin.Forms.Platform.Android;
-using Xamarin.Forms;
 
 namespace SymeNix.Droid.Pages
 {
-    public class AndroidPaymentOverlayPopupPage : PaymentOverlayPopupPage
+    public class AndroidPaymentOverlayPopupPage : IPaymentOverlayPopupPage, System.ComponentModel.INotifyPropertyChanged
     {
-        public AndroidPaymentOverlayPopupPage(global::Android.App.Activity activity) : base()
+        public AndroidPaymentOverlayPopupPage(global::Android.App.Activity activity)
         {
             var request = new WindowPaymentRequest();
             // The as cast yields null when the activity does not implement IPaymentGoogleRequest,
@@ -16,6 +19,82 @@ namespace SymeNix.Droid.Pages
             request.ApplePayRequest = null;
 
             PaymentRequest = request;
+        }
+
+        public WindowPaymentRequest PaymentRequest { get; set; }
+
+        private WebView Browser { get; set; }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        private void NotifyPropertyChanged([CallerMemberName] string propertyName = "") 
+        {
+            this.RemoveNavigationHook();
+            this.PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
+        private bool? checkoutCompleted = null;
+        public bool? CheckoutCompleted
+        {
+            get => this.checkoutCompleted;
+            set
+            {
+                this.checkoutCompleted = value;
+                this.NotifyPropertyChanged();
+            }
+        }
+
+        public void LoadUrl(string url, WebView browser)
+        {
+            if (this.SupportsChromeCustomTabs())
+            {
+                if (!(Xamarin.Forms.Forms.Context is Android.App.Activity))
+                    return;
+
+                var builder = new CustomTabsIntent.Builder();
+                builder.SetToolbarColor(new Android.Graphics.Color((byte)(Common.Constants.CustomColors.Zaltedex.R * 255), (byte)(Common.Constants.CustomColors.Zaltedex.G * 255), (byte)(Common.Constants.CustomColors.Zaltedex.B * 255), (byte)(0)).ToArgb());
+                builder.EnableUrlBarHiding();
+
+                var customTabsIntent = builder.Build();
+
+                if ((int)Android.OS.Build.VERSION.SdkInt > 29)
+                {
+                    customTabsIntent.Intent.SetFlags(Android.Content.ActivityFlags.NoHistory);
+                    customTabsIntent.Intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
+                    customTabsIntent.Intent.AddFlags(Android.Content.ActivityFlags.NewTask);
+                }
+
+                customTabsIntent.LaunchUrl(Forms.Context, Android.Net.Uri.Parse(url));
+            }
+            else
+            {
+                this.Browser = browser;
+                Browser.Navigating += Web_Navigating;
+                Browser.Source = url;
+            }
+
+        }
+
+        public bool SupportsChromeCustomTabs()
+        {
+            var serviceIntent = new Android.Content.Intent("android.support.customtabs.action.CustomTabsService");
+            serviceIntent.SetPackage("com.android.chrome");
+            var resolveInfos = Forms.Context.PackageManager.QueryIntentServices(serviceIntent, 0);
+            return resolveInfos != null && resolveInfos.Count > 0;
+        }
+
+        public void RemoveNavigationHook() => this.Browser.Navigating -= Web_Navigating;
+
+        private void Web_Navigating(object sender, WebNavigatingEventArgs e)
+        {
+            if (e.Url.EndsWith("success") || e.Url.EndsWith("cancel"))
+            {
+                this.Browser.IsVisible = false;
+
+                if (e.Url.EndsWith("success"))
+                    this.CheckoutCompleted = true;
+                else if (e.Url.EndsWith("cancel"))
+                    this.CheckoutCompleted = false;
+            }
         }
     }
 }

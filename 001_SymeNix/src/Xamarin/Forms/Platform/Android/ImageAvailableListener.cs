@@ -9,7 +9,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public void OnImageAvailable(ImageReader reader)
         {
-            Image image = null;
+            global::Android.Media.Image image = null;
             try
             {
                 image = reader.AcquireLatestImage();

@@ -1,0 +1,106 @@
+// Stand-in for what Android does around the app (the platform can't run here): it starts the
+// activity the app declares as its launcher on a main thread of its own, and delivers Back, app
+// links, pause/resume and activity results to it as Android delivers them.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.OS;
+
+namespace Android.Launcher
+{
+    public sealed class Device
+    {
+        private readonly Thread _mainThread;
+
+        private Device(Assembly app)
+        {
+            var started = new ManualResetEventSlim();
+            _mainThread = new Thread(() =>
+            {
+                Looper.PrepareMainLooper();
+                Looper = Looper.MyLooper();
+                started.Set();
+                Looper.Loop();
+            }) { Name = "main", IsBackground = true };
+            _mainThread.Start();
+            started.Wait();
+            var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            Activity = Run(() =>
+            {
+                var activity = (Activity)Activator.CreateInstance(launcher);
+                activity.Intent = new Intent("android.intent.action.MAIN");
+                activity.PerformCreate(null);
+                activity.PerformResume();
+                return activity;
+            });
+        }
+
+        public Looper Looper { get; private set; }
+
+        public Activity Activity { get; }
+
+        /// <summary>Launches the app's launcher activity.</summary>
+        public static Device Launch(Assembly app) => new Device(app);
+
+        public T Run<T>(Func<T> action)
+        {
+            T result = default(T);
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                new Handler(Looper).Post(() =>
+                {
+                    try
+                    {
+                        result = action();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                throw new InvalidOperationException("The main thread failed: " + error.Message, error);
+            return result;
+        }
+
+        public void Run(Action action) => Run(() =>
+        {
+            action();
+            return 0;
+        });
+
+        /// <summary>Checks the condition on the main thread until it holds; false when time runs out.</summary>
+        public bool WaitFor(Func<bool> condition, int timeoutMs = 10000)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (!Run(condition))
+            {
+                if (DateTime.UtcNow > until)
+                    return false;
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        public void Back() => Run(() => Activity.OnBackPressed());
+
+        public void OpenLink(string uri) => Run(() => Activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri))));
+
+        public void Pause() => Run(() => Activity.PerformPause());
+
+        public void Resume() => Run(() => Activity.PerformResume());
+
+        public void DeliverActivityResult(int requestCode, Result resultCode, Intent data) =>
+            Run(() => Activity.PerformActivityResult(requestCode, resultCode, data));
+
+        public void Quit() => Looper.Quit();
+    }
+}

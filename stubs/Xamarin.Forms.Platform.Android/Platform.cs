@@ -1,0 +1,165 @@
+// Stand-in for Xamarin.Forms' Android platform (it can't run here): the screen. Whenever the main
+// looper is idle it finds the page on top (a popup, a modal page, else the current page of the
+// main page), sends it Appearing and the page it covers Disappearing, prints it as the screen
+// would show it, and gives the views of a page their registered renderers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.OS;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class Platform
+    {
+        internal static readonly BindableProperty RendererProperty =
+            BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+        private readonly Context _context;
+        private Page _mainPage;
+
+        internal Platform(Context context)
+        {
+            _context = context;
+            Looper.MainLooper.Idle += Refresh;
+        }
+
+        /// <summary>The page on top of the screen.</summary>
+        public static Page CurrentPage { get; private set; }
+
+        /// <summary>Raised when another page comes on top.</summary>
+        public static event EventHandler<Page> CurrentPageChanged;
+
+        internal void Refresh()
+        {
+            var application = Application.Current;
+            if (application?.MainPage == null)
+                return;
+            if (application.MainPage != _mainPage)
+            {
+                _mainPage?.SendDisappearing();
+                _mainPage = application.MainPage;
+                _mainPage.SendAppearing();
+            }
+            var top = FindTopPage(_mainPage);
+            if (top == CurrentPage)
+                return;
+            if (CurrentPage != null && CurrentPage != _mainPage)
+                CurrentPage.SendDisappearing();
+            CurrentPage = top;
+            top.SendAppearing();
+            CreateRenderers(top);
+            Console.WriteLine($"[screen] {top.GetType().Name}: {top.Title}");
+            CurrentPageChanged?.Invoke(this, top);
+        }
+
+        private static Page FindTopPage(Page mainPage)
+        {
+            Page page = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            page = page ?? mainPage.Navigation.ModalStack.LastOrDefault() ?? mainPage;
+            while (true)
+            {
+                switch (page)
+                {
+                    case Shell shell when shell.CurrentItem?.CurrentItem?.CurrentItem != null:
+                        var content = (IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem;
+                        var shown = shell.CurrentPage ?? content.GetOrCreateContent();
+                        if (shown == null || shown == page)
+                            return page;
+                        page = shown;
+                        break;
+                    case IPageContainer<Page> container when container.CurrentPage != null:
+                        page = container.CurrentPage;
+                        break;
+                    default:
+                        return page;
+                }
+            }
+        }
+
+        private void CreateRenderers(Element element)
+        {
+            if (element is VisualElement visual && visual.GetValue(RendererProperty) == null)
+            {
+                var rendererType = Registrar.Registered.GetHandlerType(visual.GetType());
+                if (rendererType != null && typeof(IVisualElementRenderer).IsAssignableFrom(rendererType))
+                {
+                    var renderer = (IVisualElementRenderer)Activator.CreateInstance(rendererType, _context);
+                    visual.SetValue(RendererProperty, renderer);
+                    renderer.SetElement(visual);
+                }
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                CreateRenderers(child);
+        }
+    }
+
+    public interface IVisualElementRenderer
+    {
+        void SetElement(VisualElement element);
+    }
+
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+    {
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+        {
+            OldElement = oldElement;
+            NewElement = newElement;
+        }
+
+        public TElement OldElement { get; }
+
+        public TElement NewElement { get; }
+    }
+
+    /// <summary>The native view of an element: its focus follows the element's focus requests.</summary>
+    public abstract class ViewRenderer<TView, TNativeView> : IVisualElementRenderer
+        where TView : View where TNativeView : global::Android.Views.View, new()
+    {
+        private static readonly BindablePropertyKey IsFocusedPropertyKey = (BindablePropertyKey)typeof(VisualElement)
+            .GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        protected ViewRenderer(Context context)
+        {
+            Context = context;
+        }
+
+        protected Context Context { get; }
+
+        public TView Element { get; private set; }
+
+        public TNativeView Control { get; private set; }
+
+        public void SetElement(VisualElement element)
+        {
+            var oldElement = Element;
+            Element = (TView)element;
+            Control = new TNativeView();
+            Control.FocusChange += (sender, e) => ((IElementController)Element).SetValueFromRenderer(IsFocusedPropertyKey, e.HasFocus);
+            Element.FocusChangeRequested += (sender, e) =>
+            {
+                Control.SetFocus(e.Focus);
+                e.Result = true;
+            };
+            OnElementChanged(new ElementChangedEventArgs<TView>(oldElement, Element));
+        }
+
+        protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e)
+        {
+        }
+    }
+
+    public class FormsEditText : global::Android.Widget.EditText
+    {
+    }
+
+    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    {
+        public EntryRenderer(Context context) : base(context)
+        {
+        }
+    }
+}
