@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Device = Android.Launcher.Device;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Rg.Plugins.Popup.Services;
+using SymeNix.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SymeNix.Tests
+{
+    /// <summary>The app and its backend share process-wide state, so their tests run one at a time.</summary>
+    [CollectionDefinition("app", DisableParallelization = true)]
+    public class AppCollection
+    {
+    }
+
+    /// <summary>
+    /// The backend stand-in on a free loopback port, and the app started on a device of its own as
+    /// the launcher stand-in starts it; the test then acts on the screen as a user would.
+    /// </summary>
+    public sealed class RunningApp : IDisposable
+    {
+        private readonly WebApplication _backend;
+
+        public RunningApp()
+        {
+            Environment.SetEnvironmentVariable("SYMENIX_DEVICE_DIR", Path.Combine(Path.GetTempPath(), "symenix-device-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("SYMENIX_LOCATION", null);
+            Environment.SetEnvironmentVariable("SYMENIX_DENIED_PERMISSIONS", null);
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+            _backend = ZaltedexServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            _backend.StartAsync().GetAwaiter().GetResult();
+            BackendUrl = _backend.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
+            Backend = new HttpClient { BaseAddress = new Uri(BackendUrl) };
+            Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", BackendUrl);
+        }
+
+        public string BackendUrl { get; }
+
+        /// <summary>For the test's own calls to the backend: /outbox and /test/...</summary>
+        public HttpClient Backend { get; }
+
+        public Device Device { get; private set; }
+
+        /// <summary>Starts the app, as a tap on its icon does.</summary>
+        public RunningApp Launch()
+        {
+            Device?.Quit();
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAllAsync(false);
+            Device = Device.Launch(typeof(MainActivity).Assembly);
+            return this;
+        }
+
+        public Page Top => Device.Run(() => Platform.CurrentPage);
+
+        /// <summary>Waits until a page of the type is on top, and gives it.</summary>
+        public T Screen<T>(int timeoutMs = 15000) where T : Page
+        {
+            Assert.True(Device.WaitFor(() => Platform.CurrentPage is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
+            return (T)Top;
+        }
+
+        public string Describe() => Device.Run(() =>
+        {
+            var page = Platform.CurrentPage;
+            return page == null ? "nothing" : $"{page.GetType().Name} ({string.Join(" | ", Texts(page))})";
+        });
+
+        /// <summary>Every text the page on top shows.</summary>
+        public List<string> Texts() => Device.Run(() => Texts(Platform.CurrentPage));
+
+        private static List<string> Texts(Page page) => Elements(page).SelectMany(e => e switch
+        {
+            Label l when l.FormattedText != null => new[] { string.Concat(l.FormattedText.Spans.Select(s => s.Text)) },
+            Label l => new[] { l.Text },
+            Button b => new[] { b.Text },
+            _ => new string[0],
+        }).Where(t => !string.IsNullOrEmpty(t)).ToList();
+
+        private static IEnumerable<Element> Elements(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
+
+        public bool Shows(string text) => Texts().Any(t => t.Contains(text));
+
+        public void WaitUntilShown(string text, int timeoutMs = 15000) =>
+            Assert.True(Device.WaitFor(() => Texts(Platform.CurrentPage).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
+
+        /// <summary>Presses the visible button, or taps the visible label, whose text is the given one.</summary>
+        public void Tap(string text) => Device.Run(() =>
+        {
+            var element = Elements(Platform.CurrentPage).OfType<View>().FirstOrDefault(e => e.IsVisible && (e is Button b && b.Text == text
+                || e is Label l && (l.Text == text || l.FormattedText?.Spans.Any(s => s.Text == text) == true)));
+            switch (element)
+            {
+                case Button button:
+                    ((IButtonController)button).SendClicked();
+                    break;
+                case Label label:
+                    var span = label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text);
+                    var tap = (span?.GestureRecognizers ?? label.GestureRecognizers).OfType<TapGestureRecognizer>().FirstOrDefault()
+                        ?? label.GestureRecognizers.OfType<TapGestureRecognizer>().First();
+                    tap.SendTapped(label);
+                    break;
+                default:
+                    throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
+            }
+        });
+
+        /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
+        public void Type(string entry, string text) => Device.Run(() =>
+        {
+            var target = Elements(Platform.CurrentPage).OfType<InputView>()
+                .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e);
+            target.Text = text;
+        });
+
+        /// <summary>The last message the backend sent to the address or number.</summary>
+        public string LastMessageTo(string to)
+        {
+            var messages = Backend.GetFromJsonAsync<JsonElement>("outbox?to=" + Uri.EscapeDataString(to)).GetAwaiter().GetResult();
+            return messages.EnumerateArray().Last().GetProperty("Text").GetString();
+        }
+
+        public string SmsCodeFor(string phone) => Regex.Match(LastMessageTo(phone), @"\d{5}").Value;
+
+        public void Post(string path, object body) =>
+            Backend.PostAsJsonAsync(path, body).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+
+        public void Dispose()
+        {
+            Device?.Quit();
+            _backend.StopAsync().GetAwaiter().GetResult();
+        }
+    }
+}
