@@ -373,7 +373,7 @@ namespace SymeNix
 				{
 					Device.BeginInvokeOnMainThread(async () => { await Shell.Current.Navigation.PushAsync(new CheckOutConfirmationPage(false)); return; });
 				}
-				else if (uri.Host != "checkoutstatussuccesscancel")
+				else if (uri.Host != "checkoutstatuscancel")
 				{
 					Device.BeginInvokeOnMainThread(async () => { var dashboardHomePage = new SymeNix.Features.Dashboard.DashboardHomePage(); return; });
 				}

@@ -46,8 +46,11 @@ namespace Android.Launcher
         /// <summary>Launches the app's launcher activity.</summary>
         public static Device Launch(Assembly app) => new Device(app);
 
+        /// <summary>Runs the action on the main thread and gives its result.</summary>
         public T Run<T>(Func<T> action)
         {
+            if (Thread.CurrentThread == Looper.Thread)
+                return action();
             T result = default(T);
             Exception error = null;
             using (var done = new ManualResetEventSlim())

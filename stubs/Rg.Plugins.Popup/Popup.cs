@@ -77,31 +77,39 @@ namespace Rg.Plugins.Popup.Services
 
             public IReadOnlyList<PopupPage> PopupStack => _stack.ToList();
 
-            public Task PushAsync(PopupPage page, bool animate = true)
+            public Task PushAsync(PopupPage page, bool animate = true) => OnMainThread(() =>
             {
                 if (_stack.Contains(page))
                     throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again.");
                 _stack.Add(page);
                 page.Parent = Application.Current;
                 page.SendAppearing();
-                return Task.CompletedTask;
-            }
+            });
 
-            public Task PopAsync(bool animate = true)
+            public Task PopAsync(bool animate = true) => OnMainThread(() =>
             {
                 if (_stack.Count == 0)
                     throw new IndexOutOfRangeException("No Page in PopupStack");
                 Remove(_stack[_stack.Count - 1]);
-                return Task.CompletedTask;
-            }
+            });
 
-            public Task PopAllAsync(bool animate = true)
+            public Task PopAllAsync(bool animate = true) => OnMainThread(() =>
             {
                 if (_stack.Count == 0)
                     throw new IndexOutOfRangeException("No Page in PopupStack");
                 while (_stack.Count > 0)
                     Remove(_stack[_stack.Count - 1]);
-                return Task.CompletedTask;
+            });
+
+            /// <summary>The stack changes on the main thread, whichever thread asks.</summary>
+            private static Task OnMainThread(Action change)
+            {
+                if (!Device.IsInvokeRequired)
+                {
+                    change();
+                    return Task.CompletedTask;
+                }
+                return Device.InvokeOnMainThreadAsync(change);
             }
 
             private void Remove(PopupPage page)
@@ -123,12 +131,16 @@ namespace Rg.Plugins.Popup
         /// <summary>On Android it takes the activity; here the popups need nothing from it.</summary>
         public static void Init(object context) => IsInitialized = true;
 
-        /// <summary>Back closes the top popup; true when there was one.</summary>
+        /// <summary>Offers Back to the top popup; true when there is one, which the caller then closes.</summary>
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
-            if (PopupNavigation.Instance.PopupStack.Count == 0)
+            var top = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (top == null)
+            {
+                backPressedHandler?.Invoke();
                 return false;
-            PopupNavigation.Instance.PopAsync();
+            }
+            top.SendBackButtonPressed();
             return true;
         }
     }

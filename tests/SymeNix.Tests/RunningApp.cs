@@ -59,6 +59,8 @@ namespace SymeNix.Tests
         public RunningApp Launch()
         {
             Device?.Quit();
+            // A new launch is a new process on the device: nothing of the last run still listens.
+            typeof(Xamarin.Essentials.Connectivity).GetField(nameof(Xamarin.Essentials.Connectivity.ConnectivityChanged), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             if (PopupNavigation.Instance.PopupStack.Count > 0)
                 PopupNavigation.Instance.PopAllAsync(false);
             Device = Device.Launch(typeof(MainActivity).Assembly);
@@ -91,33 +93,37 @@ namespace SymeNix.Tests
             _ => new string[0],
         }).Where(t => !string.IsNullOrEmpty(t)).ToList();
 
-        private static IEnumerable<Element> Elements(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
+        /// <summary>The element and what it shows, leaving out what is hidden.</summary>
+        private static IEnumerable<Element> Elements(Element root) => root is VisualElement v && !v.IsVisible
+            ? Enumerable.Empty<Element>()
+            : new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
 
         public bool Shows(string text) => Texts().Any(t => t.Contains(text));
 
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
             Assert.True(Device.WaitFor(() => Texts(Platform.CurrentPage).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
-        /// <summary>Presses the visible button, or taps the visible label, whose text is the given one.</summary>
+        /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one.</summary>
         public void Tap(string text) => Device.Run(() =>
         {
-            var element = Elements(Platform.CurrentPage).OfType<View>().FirstOrDefault(e => e.IsVisible && (e is Button b && b.Text == text
-                || e is Label l && (l.Text == text || l.FormattedText?.Spans.Any(s => s.Text == text) == true)));
-            switch (element)
+            var views = Elements(Platform.CurrentPage).OfType<View>().ToList();
+            if (views.OfType<Button>().FirstOrDefault(b => b.Text == text) is Button button)
             {
-                case Button button:
-                    ((IButtonController)button).SendClicked();
-                    break;
-                case Label label:
-                    var span = label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text);
-                    var tap = (span?.GestureRecognizers ?? label.GestureRecognizers).OfType<TapGestureRecognizer>().FirstOrDefault()
-                        ?? label.GestureRecognizers.OfType<TapGestureRecognizer>().First();
-                    tap.SendTapped(label);
-                    break;
-                default:
-                    throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
+                ((IButtonController)button).SendClicked();
+                return;
             }
+            foreach (var label in views.OfType<Label>())
+            {
+                var recognizers = label.Text == text ? label.GestureRecognizers
+                    : label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text) is Span span ? span.GestureRecognizers.Concat(label.GestureRecognizers)
+                    : null;
+                if (recognizers?.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    tap.SendTapped(label);
+                    return;
+                }
+            }
+            throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
         });
 
         /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
@@ -136,6 +142,40 @@ namespace SymeNix.Tests
         }
 
         public string SmsCodeFor(string phone) => Regex.Match(LastMessageTo(phone), @"\d{5}").Value;
+
+        /// <summary>A member with a verified e-mail, made through the backend's own operations.</summary>
+        public void CreateMember(string email, string password, string phone)
+        {
+            Backend.DefaultRequestHeaders.Remove("apiKey");
+            Backend.DefaultRequestHeaders.Add("apiKey", "<system-api-key>");
+            Post("api/Registration/SendSmsVerification", new { PhoneNumber = phone });
+            var code = SmsCodeFor(phone);
+            Post("api/Registration/VerifySmsCode", new { PhoneNumber = phone, Code = code });
+            Post("api/Registration/CreateAccount", new { FirstName = "Sam", LastName = "Member", MobileNumber = phone, VerificationCode = code, EmailAddress = email, Password = password, AgeVerificationSkipped = true });
+            Backend.GetAsync(Regex.Match(LastMessageTo(email), @"https?://\S+").Value).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+        }
+
+        /// <summary>Signs in on the login page reached from the home page.</summary>
+        public void SignIn(string email, string password)
+        {
+            Screen<SymeNix.Features.Home.HomePage>();
+            Tap("Login");
+            Screen<SymeNix.Features.Login.LoginPage>();
+            Type("Email", email);
+            Type("Password", password);
+            Tap("Login");
+            Screen<SymeNix.Features.Dashboard.DashboardHomePage>();
+        }
+
+        /// <summary>The backend, called with the member's own key.</summary>
+        public RunningApp AsMember(string email, string password)
+        {
+            var login = Backend.PostAsJsonAsync("api/Authentication/Login", new { Username = email, Password = password }).GetAwaiter().GetResult()
+                .Content.ReadFromJsonAsync<JsonElement>().GetAwaiter().GetResult();
+            Backend.DefaultRequestHeaders.Remove("apiKey");
+            Backend.DefaultRequestHeaders.Add("apiKey", login.GetProperty("Result").GetProperty("ApiKey").GetString());
+            return this;
+        }
 
         public void Post(string path, object body) =>
             Backend.PostAsJsonAsync(path, body).GetAwaiter().GetResult().EnsureSuccessStatusCode();

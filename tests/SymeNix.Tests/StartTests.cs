@@ -1,11 +1,13 @@
+using System.Linq;
 using SymeNix.Constants;
+using SymeNix.Features.Dashboard;
 using SymeNix.Features.Home;
 using Xamarin.Essentials;
 using Xunit;
 
 namespace SymeNix.Tests
 {
-    /// <summary>Job: start the app (device id, update gate, the first page).</summary>
+    /// <summary>Job: start the app (device id, update gate, first page), then Back, app links, resume and connectivity.</summary>
     [Collection("app")]
     public class StartTests
     {
@@ -19,6 +21,78 @@ namespace SymeNix.Tests
 
             app.Launch().Screen<HomePage>();
             Assert.Equal(deviceId, Preferences.Get(PreferencesKeys.DeviceId, null));
+        }
+
+        [Theory]
+        [InlineData("2", true)]
+        [InlineData("1", false)]
+        [InlineData("not a number", false)]
+        public void AppOlderThanTheMinimumVersionAsksForAnUpdate(string androidMinAppVersion, bool outOfDate)
+        {
+            using var app = new RunningApp();
+            app.Post("test/mobile-settings", new { AndroidMinAppVersion = androidMinAppVersion });
+            app.Launch();
+            if (!outOfDate)
+            {
+                app.Screen<HomePage>();
+                return;
+            }
+            app.Screen<UpdateNeededPage>();
+            app.Tap("App Store");
+            Assert.True(app.Device.WaitFor(() => DeviceActions.Log.Contains("Launcher.OpenAsync market://details?id=com.zaltedex.symenix")));
+            app.Tap("Later");
+            app.Screen<HomePage>();
+        }
+
+        [Fact]
+        public void OfflineTheAppCountsAsUpToDate()
+        {
+            using var app = new RunningApp();
+            app.Post("test/mobile-settings", new { AndroidMinAppVersion = "2" });
+            Connectivity.SetNetworkAccess(NetworkAccess.None);
+            app.Launch().Screen<HomePage>();
+        }
+
+        [Fact]
+        public void SignedInMemberGetsTheDashboardAndBackLinksResumeAndConnectivityReachIt()
+        {
+            using var app = new RunningApp();
+            app.CreateMember("sam@example.com", "password1", "07700900200");
+            app.Launch().SignIn("sam@example.com", "password1");
+            app.Launch().Screen<DashboardHomePage>();
+
+            app.Tap("Top up");
+            app.Screen<TopUpPage>();
+            app.Device.Back();
+            app.Screen<DashboardHomePage>();
+            app.Tap("Loyalty streak");
+            app.Screen<SymeNix.Features.Register.WebOverlayPopupPage>();
+            app.Device.Back();
+            app.Screen<DashboardHomePage>();
+
+            app.Device.OpenLink("zaltedex://checkoutstatuscancel");
+            app.Screen<DashboardHomePage>();
+            app.Device.OpenLink("zaltedex://checkoutstatussuccess");
+            app.Screen<CheckOutConfirmationPage>();
+            app.Device.Back();
+            app.Screen<DashboardHomePage>();
+            app.Device.OpenLink("https://www.zaltedex.example/symenixapp?checkoutStatus=success");
+            app.Screen<CheckOutConfirmationPage>();
+            app.Device.Back();
+            app.Screen<DashboardHomePage>();
+            app.Device.Back();
+            app.Screen<DashboardHomePage>();
+            Assert.False(app.Device.Activity.IsFinishing);
+
+            app.Device.Run(() => Connectivity.SetNetworkAccess(NetworkAccess.None));
+            app.WaitUntilShown("You are offline");
+            app.Device.Run(() => Connectivity.SetNetworkAccess(NetworkAccess.Internet));
+            Assert.True(app.Device.WaitFor(() => !app.Texts().Contains("You are offline")));
+
+            app.AsMember("sam@example.com", "password1").Post("api/Account/UpdateName?firstName=Samantha&lastName=Member", new { });
+            app.Device.Pause();
+            app.Device.Resume();
+            app.WaitUntilShown("Samantha Member");
         }
     }
 }
