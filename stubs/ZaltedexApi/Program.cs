@@ -454,7 +454,7 @@ public static class ZaltedexServer
         test.MapGet("/members/{email}", (string email) =>
         {
             lock (store.Lock)
-                return store.ByEmail(email) is Member m ? Results.Ok(Profile(m)) : Results.NotFound();
+                return store.ByEmail(email) is Member m ? Results.Ok(new { m.Id, m.ApiKey, m.DeviceId, Profile = Profile(m) }) : Results.NotFound();
         });
     }
 }

@@ -58,13 +58,22 @@ namespace SymeNix.Tests
         /// <summary>Starts the app, as a tap on its icon does.</summary>
         public RunningApp Launch()
         {
-            Device?.Quit();
+            Stop();
             // A new launch is a new process on the device: nothing of the last run still listens.
             typeof(Xamarin.Essentials.Connectivity).GetField(nameof(Xamarin.Essentials.Connectivity.ConnectivityChanged), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                PopupNavigation.Instance.PopAllAsync(false);
             Device = Device.Launch(typeof(MainActivity).Assembly);
             return this;
+        }
+
+        /// <summary>Ends the app's process: its popups go with it.</summary>
+        private void Stop()
+        {
+            Device?.Run(() =>
+            {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAllAsync(false);
+            });
+            Device?.Quit();
         }
 
         public Page Top => Device.Run(() => Platform.CurrentPage);
@@ -114,12 +123,23 @@ namespace SymeNix.Tests
             }
             foreach (var label in views.OfType<Label>())
             {
-                var recognizers = label.Text == text ? label.GestureRecognizers
-                    : label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text) is Span span ? span.GestureRecognizers.Concat(label.GestureRecognizers)
-                    : null;
-                if (recognizers?.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                var span = label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text);
+                if (label.Text != text && span == null)
+                    continue;
+                // The tap lands on the span, else on the label or the nearest view around it that listens.
+                var listener = span?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                for (Element e = label; listener == null && e is View v; e = e.Parent)
                 {
-                    tap.SendTapped(label);
+                    listener = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    if (listener != null)
+                    {
+                        listener.SendTapped(v);
+                        return;
+                    }
+                }
+                if (listener != null)
+                {
+                    listener.SendTapped(label);
                     return;
                 }
             }
@@ -155,6 +175,17 @@ namespace SymeNix.Tests
             Backend.GetAsync(Regex.Match(LastMessageTo(email), @"https?://\S+").Value).GetAwaiter().GetResult().EnsureSuccessStatusCode();
         }
 
+        /// <summary>Taps a tab of the dashboard's tab bar; a disabled tab does not react.</summary>
+        public bool TapTab(string title) => Device.Run(() =>
+        {
+            var shell = (Shell)Application.Current.MainPage;
+            var tab = shell.CurrentItem.Items.First(t => t.Title == title);
+            if (!tab.IsEnabled)
+                return false;
+            shell.CurrentItem.CurrentItem = tab;
+            return true;
+        });
+
         /// <summary>Signs in on the login page reached from the home page.</summary>
         public void SignIn(string email, string password)
         {
@@ -166,6 +197,9 @@ namespace SymeNix.Tests
             Tap("Login");
             Screen<SymeNix.Features.Dashboard.DashboardHomePage>();
         }
+
+        /// <summary>What the backend holds for the member.</summary>
+        public JsonElement Member(string email) => Backend.GetFromJsonAsync<JsonElement>("test/members/" + email).GetAwaiter().GetResult();
 
         /// <summary>The backend, called with the member's own key.</summary>
         public RunningApp AsMember(string email, string password)
@@ -182,7 +216,7 @@ namespace SymeNix.Tests
 
         public void Dispose()
         {
-            Device?.Quit();
+            Stop();
             _backend.StopAsync().GetAwaiter().GetResult();
         }
     }
