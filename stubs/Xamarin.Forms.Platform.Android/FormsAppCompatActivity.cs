@@ -26,7 +26,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
-            _platform = _platform ?? new Platform(this);
+            _platform = _platform ?? new Platform(this, application);
             application.SendStart();
             CheckForAppLink(Intent);
             _platform.Refresh();

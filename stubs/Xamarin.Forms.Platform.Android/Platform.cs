@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms' Android platform (it can't run here): the screen. Whenever the main
 // looper is idle it finds the page on top (a popup, a modal page, else the current page of the
 // main page), sends it Appearing and the page it covers Disappearing, prints it as the screen
-// would show it, and gives the views of a page their registered renderers.
+// would show it, and gives views their registered renderers as they join the app.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,10 +21,12 @@ namespace Xamarin.Forms.Platform.Android
         private readonly Context _context;
         private Page _mainPage;
 
-        internal Platform(Context context)
+        internal Platform(Context context, Application application)
         {
             _context = context;
             Looper.MainLooper.Idle += Refresh;
+            // Views get their renderers as they join the app, before anyone talks to them.
+            application.DescendantAdded += (sender, e) => CreateRenderers(e.Element);
         }
 
         /// <summary>The page on top of the screen.</summary>
@@ -120,7 +122,7 @@ namespace Xamarin.Forms.Platform.Android
         where TView : View where TNativeView : global::Android.Views.View, new()
     {
         private static readonly BindablePropertyKey IsFocusedPropertyKey = (BindablePropertyKey)typeof(VisualElement)
-            .GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            .GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         protected ViewRenderer(Context context)
         {

@@ -146,13 +146,36 @@ namespace SymeNix.Tests
             throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
         });
 
-        /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
-        public void Type(string entry, string text) => Device.Run(() =>
+        /// <summary>Holds the button with that text down for a while, then lets it go.</summary>
+        public void Hold(string text, int ms)
         {
-            var target = Elements(Platform.CurrentPage).OfType<InputView>()
-                .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e);
-            target.Text = text;
+            var button = Device.Run(() => Elements(Platform.CurrentPage).OfType<Button>().First(b => b.Text == text));
+            Device.Run(() => ((IButtonController)button).SendPressed());
+            System.Threading.Thread.Sleep(ms);
+            Device.Run(() => ((IButtonController)button).SendReleased());
+        }
+
+        /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
+        public void Type(string entry, string text) => Device.Run(() => Entry(entry).Text = text);
+
+        /// <summary>What the entry named x:Name, or with that placeholder, holds.</summary>
+        public string TextOf(string entry) => Device.Run(() => Entry(entry).Text);
+
+        private InputView Entry(string entry) => Elements(Platform.CurrentPage).OfType<InputView>()
+            .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e);
+
+        /// <summary>Ticks or clears the check box named x:Name, or the one beside the label with that text.</summary>
+        public void Check(string nameOrLabel, bool isChecked = true) => Device.Run(() =>
+        {
+            var boxes = Elements(Platform.CurrentPage).OfType<CheckBox>();
+            var box = boxes.FirstOrDefault(b => b.FindByName(nameOrLabel) == b)
+                ?? boxes.First(b => ((Layout)b.Parent).Children.OfType<Label>().Any(l => l.Text == nameOrLabel));
+            box.IsChecked = isChecked;
         });
+
+        /// <summary>Opens the first link of the last e-mail to the address, as a click on it does.</summary>
+        public void FollowLinkIn(string email) =>
+            Backend.GetAsync(Regex.Match(LastMessageTo(email), @"https?://\S+").Value).GetAwaiter().GetResult().EnsureSuccessStatusCode();
 
         /// <summary>The last message the backend sent to the address or number.</summary>
         public string LastMessageTo(string to)
@@ -172,7 +195,7 @@ namespace SymeNix.Tests
             var code = SmsCodeFor(phone);
             Post("api/Registration/VerifySmsCode", new { PhoneNumber = phone, Code = code });
             Post("api/Registration/CreateAccount", new { FirstName = "Sam", LastName = "Member", MobileNumber = phone, VerificationCode = code, EmailAddress = email, Password = password, AgeVerificationSkipped = true });
-            Backend.GetAsync(Regex.Match(LastMessageTo(email), @"https?://\S+").Value).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+            FollowLinkIn(email);
         }
 
         /// <summary>Taps a tab of the dashboard's tab bar; a disabled tab does not react.</summary>

@@ -129,7 +129,7 @@ namespace SymeNix.Features.Register
             {
                 errorMessage = "The following fields are required: " + string.Join(", ", listOfRequiredFields) + ".";
                 if (!RegistrationDetails.DateOfBirth.HasValue)
-                    errorMessage += Environment.NewLine + Environment.NewLine + "Please make sure that the Date of Birth is a valid date in the format dd/mm/yy.";
+                    errorMessage += Environment.NewLine + Environment.NewLine + "Please make sure that the Date of Birth is a valid date in the format dd/mm/yyyy.";
             }
             else
             {
