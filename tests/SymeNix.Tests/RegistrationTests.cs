@@ -131,6 +131,7 @@ namespace SymeNix.Tests
             using var app = AtPersonalDetails();
             app.Device.Run(() => ((Xamarin.Forms.Entry)app.Top.FindByName("DateOfBirth")).Focus());
             Assert.True(app.Device.WaitFor(() => ((Xamarin.Forms.Entry)app.Top.FindByName("DateOfBirth")).Placeholder == "dd/mm/yyyy"));
+            System.Threading.Thread.Sleep(500);
             app.Device.Run(() => ((Xamarin.Forms.Entry)app.Top.FindByName("DateOfBirth")).Unfocus());
             Assert.True(app.Device.WaitFor(() => ((Xamarin.Forms.Entry)app.Top.FindByName("DateOfBirth")).Placeholder == "Date of Birth (required)"));
 

@@ -21,9 +21,20 @@ namespace SymeNix.Tests
         }
 
         [Fact]
-        public void ConfigTakesTheLiveValue()
+        public void ApiBaseUrlIsTheSettingElseTheLiveValue()
         {
-            Assert.Equal("https://mobile-api-live.example/", ZaltedexConfig.ApiBaseUrl);
+            var setting = Environment.GetEnvironmentVariable("SYMENIX_API_BASE_URL");
+            try
+            {
+                Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", null);
+                Assert.Equal("https://mobile-api-live.example/", ZaltedexConfig.ApiBaseUrl);
+                Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", "http://127.0.0.1:5000/");
+                Assert.Equal("http://127.0.0.1:5000/", ZaltedexConfig.ApiBaseUrl);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", setting);
+            }
         }
 
         [Fact]
