@@ -34,7 +34,7 @@ namespace SymeNix.Tests
             Assert.Equal(7, restarted.Offers.Single().OfferId);
 
             restarted.Clear();
-            Assert.Null(new SettingsService().Offers);
+            Assert.Empty(new SettingsService().Offers);
             Assert.Null(new SettingsService().Profile.FirstName);
         }
 

@@ -118,7 +118,7 @@ namespace SymeNix.Tests
             var views = Elements(Platform.CurrentPage).OfType<View>().ToList();
             if (views.OfType<Button>().FirstOrDefault(b => b.Text == text) is Button button)
             {
-                ((IButtonController)button).SendClicked();
+                Press(button);
                 return;
             }
             foreach (var label in views.OfType<Label>())
@@ -145,6 +145,11 @@ namespace SymeNix.Tests
             }
             throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
         });
+
+        /// <summary>Presses the first visible button that matches, such as an icon button without text.</summary>
+        public void Press(Func<Button, bool> which) => Device.Run(() => Press(Elements(Platform.CurrentPage).OfType<Button>().First(which)));
+
+        private static void Press(Button button) => ((IButtonController)button).SendClicked();
 
         /// <summary>Holds the button with that text down for a while, then lets it go.</summary>
         public void Hold(string text, int ms)

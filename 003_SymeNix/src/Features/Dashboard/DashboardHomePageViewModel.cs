@@ -138,6 +138,7 @@ namespace SymeNix.Features.Dashboard
             else
             {
                 _ecommerceService.Basket.SelectedOffer = Offer;
+                _ecommerceService.Basket.Name = Offer.Headline;
                 // Skips navigation when CheckOutPage is already on top, so it is never pushed
                 // twice.
                 var isOnPageAlready = Shell.Current.Navigation.NavigationStack?.LastOrDefault()?.GetType() == typeof(CheckOutPage);
@@ -179,11 +180,13 @@ namespace SymeNix.Features.Dashboard
             {
                 Offer = new Offer(0, true, "Refer a friend");
                 OfferButtonText = "Refer a friend";
+                BuyCommand = new AnalyticsDelegateCommand(ReferAFriend);
             }
             else
             {
                 // Resets the text when refer-a-friend no longer applies after a settings refresh.
                 OfferButtonText = "Buy Now";
+                BuyCommand = new AnalyticsDelegateCommand(Buy);
             }
         }
 

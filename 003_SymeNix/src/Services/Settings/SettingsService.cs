@@ -10,7 +10,7 @@ namespace SymeNix.Services.Settings
 {
     /// <summary>
     /// The last values fetched from the API, kept as JSON in the device's preferences so they
-    /// survive a restart. Nothing stored reads as an empty profile and settings, and null lists.
+    /// survive a restart. Nothing stored reads as an empty profile, settings and lists.
     /// </summary>
     public class SettingsService : ISettingsService
     {
@@ -30,25 +30,25 @@ namespace SymeNix.Services.Settings
 
         public IEnumerable<Offer> Offers
         {
-            get => Get<List<Offer>>();
+            get => Get<List<Offer>>() ?? new List<Offer>();
             set => Set(value);
         }
 
         public IEnumerable<Promo> Promos
         {
-            get => Get<List<Promo>>();
+            get => Get<List<Promo>>() ?? new List<Promo>();
             set => Set(value);
         }
 
         public IEnumerable<CreditCardViewModel> SavedCards
         {
-            get => Get<List<CreditCardViewModel>>();
+            get => Get<List<CreditCardViewModel>>() ?? new List<CreditCardViewModel>();
             set => Set(value);
         }
 
         public IEnumerable<StudioSummary> Studios
         {
-            get => Get<List<StudioSummary>>();
+            get => Get<List<StudioSummary>>() ?? new List<StudioSummary>();
             set => Set(value);
         }
 
