@@ -168,6 +168,16 @@ namespace Android.Content
 
         public string Package { get; private set; }
 
+        private readonly Dictionary<string, string> _extras = new Dictionary<string, string>();
+
+        public Intent PutExtra(string name, string value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public string GetStringExtra(string name) => _extras.TryGetValue(name, out var value) ? value : null;
+
         public ActivityFlags Flags { get; private set; }
 
         public Intent SetPackage(string packageName)

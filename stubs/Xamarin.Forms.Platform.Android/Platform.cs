@@ -20,6 +20,7 @@ namespace Xamarin.Forms.Platform.Android
 
         private readonly Context _context;
         private Page _mainPage;
+        private Page _page;
 
         internal Platform(Context context, Application application)
         {
@@ -46,22 +47,27 @@ namespace Xamarin.Forms.Platform.Android
                 _mainPage = application.MainPage;
                 _mainPage.SendAppearing();
             }
-            var top = FindTopPage(_mainPage);
+            // A popup shows over the page without the page disappearing.
+            var page = FindTopPage(_mainPage.Navigation.ModalStack.LastOrDefault() ?? _mainPage);
+            if (page != _page)
+            {
+                if (_page != null && _page != _mainPage)
+                    _page.SendDisappearing();
+                _page = page;
+                page.SendAppearing();
+                CreateRenderers(page);
+            }
+            var top = (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? page;
             if (top == CurrentPage)
                 return;
-            if (CurrentPage != null && CurrentPage != _mainPage)
-                CurrentPage.SendDisappearing();
             CurrentPage = top;
-            top.SendAppearing();
             CreateRenderers(top);
             Console.WriteLine($"[screen] {top.GetType().Name}: {top.Title}");
             CurrentPageChanged?.Invoke(this, top);
         }
 
-        private static Page FindTopPage(Page mainPage)
+        private static Page FindTopPage(Page page)
         {
-            Page page = PopupNavigation.Instance.PopupStack.LastOrDefault();
-            page = page ?? mainPage.Navigation.ModalStack.LastOrDefault() ?? mainPage;
             while (true)
             {
                 switch (page)

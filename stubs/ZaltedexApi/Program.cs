@@ -385,7 +385,7 @@ public static class ZaltedexServer
             return Fail("The card payment is waiting for the bank's authorisation.");
         });
 
-        // The hosted checkout page: it waits until the payment is paid, then goes on to the app.
+        // The hosted checkout page: it reloads itself until the payment is paid, then goes on to the app.
         app.MapGet("/checkout/{id:guid}", (Guid id) =>
         {
             lock (store.Lock)
@@ -394,7 +394,7 @@ public static class ZaltedexServer
                     return Results.NotFound();
                 if (payment.Paid)
                     return Results.Redirect("zaltedex://checkoutstatussuccess");
-                return Results.Content($"<html><body><h1>{payment.Name}</h1><p>£{payment.Amount:0.00}: waiting for the payment.</p><a href=\"/checkout/{id}/cancel\">Cancel</a></body></html>", "text/html");
+                return Results.Content($"<html><head><meta http-equiv=\"refresh\" content=\"1\"></head><body><h1>{payment.Name}</h1><p>£{payment.Amount:0.00}: waiting for the payment.</p><a href=\"/checkout/{id}/cancel\">Cancel</a></body></html>", "text/html");
             }
         });
         app.MapGet("/checkout/{id:guid}/cancel", () => Results.Redirect("zaltedex://checkoutstatuscancel"));

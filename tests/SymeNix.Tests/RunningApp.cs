@@ -163,6 +163,10 @@ namespace SymeNix.Tests
         /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
         public void Type(string entry, string text) => Device.Run(() => Entry(entry).Text = text);
 
+        /// <summary>Types into the first entry that matches, such as one with neither name nor placeholder.</summary>
+        public void Type(Func<InputView, bool> which, string text) =>
+            Device.Run(() => Elements(Platform.CurrentPage).OfType<InputView>().First(which).Text = text);
+
         /// <summary>What the entry named x:Name, or with that placeholder, holds.</summary>
         public string TextOf(string entry) => Device.Run(() => Entry(entry).Text);
 

@@ -288,7 +288,7 @@ namespace SymeNix.Features.Dashboard {
                             // inside Task.Run.
                             MainThread.BeginInvokeOnMainThread(async () => {
                                 await Shell.Current.Navigation.PushAsync(
-                                    new CheckOutConfirmationPage());
+                                    new CheckOutConfirmationPage(true));
 
                                 // ToList takes a snapshot first, because removing pages while
                                 // enumerating NavigationStack directly would modify the collection
