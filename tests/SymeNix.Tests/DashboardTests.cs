@@ -104,8 +104,11 @@ namespace SymeNix.Tests
             var page = app.Screen<DashboardSignInPage>();
             string Code() => app.Device.Run(() => ((ZXingBarcodeImageView)page.FindByName("qrCode")).BarcodeValue);
             Assert.True(app.Device.WaitFor(() => Code() != null));
-            var first = Code();
-            var barcode = app.Device.Run(() => ((ZXingBarcodeImageView)page.FindByName("qrCode")).Barcode);
+            var (first, barcode) = app.Device.Run(() =>
+            {
+                var view = (ZXingBarcodeImageView)page.FindByName("qrCode");
+                return (view.BarcodeValue, view.Barcode);
+            });
             Assert.Equal(first, Decode(barcode));
 
             var member = app.Member("sam@example.com");
