@@ -182,10 +182,10 @@ namespace SymeNix.Features.Dashboard
                     }
                     else
                     {
-                        // A null location does not produce an error; it hides the dialog and opens
-                        // the studio page with no studio selected.
+                        // Without a location there are no nearest studios to show.
                         progressDialog.Hide();
-                        await Shell.Current.Navigation.PushAsync(new DashboardStudioPage(null));
+                        await UserInteractionService.ShowErrorMessagePopupAsync(
+                            "Location is disabled on your device. You must enable location for this feature to work.");
                     }
                 }
             }

@@ -142,6 +142,7 @@ namespace SymeNix.Features.Dashboard
             FormsMap.MoveToRegion(mapTo);
 
             // Studios without both coordinates get no pin, since a Position needs both values.
+            FormsMap.Pins.Clear();
             foreach (var pin in _studioService.Studios.Where(x => x.Lat != null && x.Lng != null).Select(x => new Pin
             {
                 Position = new Position(x.Lat.Value, x.Lng.Value),
