@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms' Android platform (it can't run here): the screen. Whenever the main
 // looper is idle it finds the page on top (a popup, a modal page, else the current page of the
 // main page), sends it Appearing and the page it covers Disappearing, prints it as the screen
-// would show it, and gives views their registered renderers as they join the app.
+// would show it, gives views their registered renderers as they join the app, and keeps the alert
+// dialog a page shows until a test answers it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +29,22 @@ namespace Xamarin.Forms.Platform.Android
             Looper.MainLooper.Idle += Refresh;
             // Views get their renderers as they join the app, before anyone talks to them.
             application.DescendantAdded += (sender, e) => CreateRenderers(e.Element);
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
+            {
+                CurrentAlert = alert;
+                Console.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Accept}] [{alert.Cancel}]");
+            });
+        }
+
+        /// <summary>The alert dialog on show, until a button of it is pressed.</summary>
+        public static AlertArguments CurrentAlert { get; private set; }
+
+        /// <summary>Presses the accept (true) or cancel (false) button of the alert on show.</summary>
+        public static void AnswerAlert(bool accept)
+        {
+            var alert = CurrentAlert ?? throw new InvalidOperationException("No alert is on show.");
+            CurrentAlert = null;
+            alert.SetResult(accept);
         }
 
         /// <summary>The page on top of the screen.</summary>
@@ -45,6 +62,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 _mainPage?.SendDisappearing();
                 _mainPage = application.MainPage;
+                CreateRenderers(_mainPage);
                 _mainPage.SendAppearing();
             }
             // A popup shows over the page without the page disappearing.
@@ -88,8 +106,14 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        private static readonly PropertyInfo IsPlatformEnabled =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
         private void CreateRenderers(Element element)
         {
+            // A page on the platform may show its alerts.
+            if (element is Page shown)
+                IsPlatformEnabled.SetValue(shown, true);
             if (element is VisualElement visual && visual.GetValue(RendererProperty) == null)
             {
                 var rendererType = Registrar.Registered.GetHandlerType(visual.GetType());

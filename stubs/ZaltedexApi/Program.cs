@@ -442,6 +442,16 @@ public static class ZaltedexServer
                 return Results.Ok();
             }
         });
+        test.MapPost("/members/{email}/app-request", (string email, JsonObject request) =>
+        {
+            lock (store.Lock)
+            {
+                if (store.ByEmail(email) is not Member member)
+                    return Results.NotFound();
+                member.AppRequest = (int)request["Flags"];
+                return Results.Ok();
+            }
+        });
         test.MapPost("/mobile-settings", (JsonObject changes) =>
         {
             lock (store.Lock)

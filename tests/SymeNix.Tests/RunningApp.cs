@@ -196,14 +196,14 @@ namespace SymeNix.Tests
         public string SmsCodeFor(string phone) => Regex.Match(LastMessageTo(phone), @"\d{5}").Value;
 
         /// <summary>A member with a verified e-mail, made through the backend's own operations.</summary>
-        public void CreateMember(string email, string password, string phone)
+        public void CreateMember(string email, string password, string phone, bool ageVerified = true)
         {
             Backend.DefaultRequestHeaders.Remove("apiKey");
             Backend.DefaultRequestHeaders.Add("apiKey", "<system-api-key>");
             Post("api/Registration/SendSmsVerification", new { PhoneNumber = phone });
             var code = SmsCodeFor(phone);
             Post("api/Registration/VerifySmsCode", new { PhoneNumber = phone, Code = code });
-            Post("api/Registration/CreateAccount", new { FirstName = "Sam", LastName = "Member", MobileNumber = phone, VerificationCode = code, EmailAddress = email, Password = password, AgeVerificationSkipped = true });
+            Post("api/Registration/CreateAccount", new { FirstName = "Sam", LastName = "Member", MobileNumber = phone, VerificationCode = code, EmailAddress = email, Password = password, AgeVerificationSkipped = ageVerified });
             FollowLinkIn(email);
         }
 

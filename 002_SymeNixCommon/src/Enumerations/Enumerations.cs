@@ -12,7 +12,8 @@ namespace SymeNix.Common.Enumerations
 		Required = -1,
 		Pending = 0,
 		Approved = 1,
-		Rejected = 2
+		Rejected = 2,
+		UploadSubmitted = 3
 	}
 
 	/// <summary>

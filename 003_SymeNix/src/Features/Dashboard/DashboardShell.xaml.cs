@@ -38,9 +38,9 @@ namespace SymeNix.Features.Dashboard
 
             if (_viewModel.Profile.IsGuest)
             {
-                // A guest is given a pending status and no age verification, which also
+                // A guest is given an upload-submitted status and no age verification, which also
                 // disables the Login tab through its IsEnabled binding.
-                _viewModel.Profile.VerificationStatus = MobileVerificationStatus.Pending;
+                _viewModel.Profile.VerificationStatus = MobileVerificationStatus.UploadSubmitted;
                 _viewModel.Profile.IsAgeVerified = false;
             }
 

@@ -65,7 +65,7 @@ namespace SymeNix.Features.UpdateProfilePicture
             }
         }
 
-        public ImageSource PreviewImage;
+        public ImageSource PreviewImage { get; private set; }
 
         private readonly IAccountService _accountService;
 
