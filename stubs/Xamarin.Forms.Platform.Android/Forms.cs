@@ -2,6 +2,7 @@
 // platform: Device.PlatformServices on the Android main looper, timers, named sizes and the system
 // resources Application needs.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -38,12 +39,31 @@ namespace Xamarin.Forms
 #pragma warning restore CS0618
             if (IsInitialized)
                 return;
+            LoadPackage(activity.GetType().Assembly);
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, AndroidSystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
+        }
+
+        /// <summary>Loads every assembly the app ships, as the package holds them, so XAML finds their xmlns.</summary>
+        private static void LoadPackage(Assembly assembly, HashSet<string> loaded = null)
+        {
+            loaded = loaded ?? new HashSet<string>();
+            foreach (var reference in assembly.GetReferencedAssemblies())
+            {
+                if (!loaded.Add(reference.Name))
+                    continue;
+                try
+                {
+                    LoadPackage(Assembly.Load(reference), loaded);
+                }
+                catch (FileNotFoundException)
+                {
+                }
+            }
         }
 
         private sealed class AndroidDeviceInfo : DeviceInfo

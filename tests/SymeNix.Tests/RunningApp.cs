@@ -112,10 +112,12 @@ namespace SymeNix.Tests
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
             Assert.True(Device.WaitFor(() => Texts(Platform.CurrentPage).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
-        /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one.</summary>
-        public void Tap(string text) => Device.Run(() =>
+        /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one
+        /// (the nth of them, counting from 0).</summary>
+        public void Tap(string text, int nth = 0) => Device.Run(() =>
         {
             var views = Elements(Platform.CurrentPage).OfType<View>().ToList();
+            views = views.Where(v => !(v is Label l && l.Text == text) || views.OfType<Label>().Where(x => x.Text == text).Skip(nth).FirstOrDefault() == l).ToList();
             if (views.OfType<Button>().FirstOrDefault(b => b.Text == text) is Button button)
             {
                 Press(button);
@@ -171,7 +173,8 @@ namespace SymeNix.Tests
         public string TextOf(string entry) => Device.Run(() => Entry(entry).Text);
 
         private InputView Entry(string entry) => Elements(Platform.CurrentPage).OfType<InputView>()
-            .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e);
+            .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e
+                || e.Parent?.Parent is SymeNix.Controls.Form.FormFieldText field && field.Title == entry);
 
         /// <summary>Ticks or clears the check box named x:Name, or the one beside the label with that text.</summary>
         public void Check(string nameOrLabel, bool isChecked = true) => Device.Run(() =>
@@ -242,6 +245,11 @@ namespace SymeNix.Tests
             Backend.DefaultRequestHeaders.Add("apiKey", login.GetProperty("Result").GetProperty("ApiKey").GetString());
             return this;
         }
+
+        /// <summary>The saved cards the backend holds for the member whose key the backend client carries.</summary>
+        public IEnumerable<(string Number, bool IsDefault)> Cards() =>
+            Backend.GetFromJsonAsync<JsonElement>("api/Account/GetSavedCards").GetAwaiter().GetResult().GetProperty("Result")
+                .EnumerateArray().Select(c => (c.GetProperty("Number").GetString(), c.GetProperty("IsDefault").GetBoolean())).ToList();
 
         public void Post(string path, object body) =>
             Backend.PostAsJsonAsync(path, body).GetAwaiter().GetResult().EnsureSuccessStatusCode();

@@ -382,8 +382,9 @@ namespace SymeNix.Services.Account
         /// <param name="lastName">Last name</param>
         public async Task UpdateName(string firstName, string lastName)
         {
-            // The name response is not inspected; the profile is reloaded either way.
-            await _apiClient.Account.UpdateNameAsync(firstName, lastName);
+            // A refusal stops here, so the caller does not report the change as made.
+            var response = await _apiClient.Account.UpdateNameAsync(firstName, lastName);
+            if (response.IsSuccess != true) throw new InvalidOperationException(response.ErrorMessage);
             await UpdateProfileViewModel();
         }
 
@@ -393,8 +394,9 @@ namespace SymeNix.Services.Account
         /// <param name="newPinNumber">New updating pin number</param>
         public async Task ChangePinNumber(string newPinNumber)
         {
-            // No connectivity check, and the result is not returned to the caller.
-            await _apiClient.Account.UpdatePinNumberAsync(newPinNumber);
+            // No connectivity check; a refusal stops here, so the caller does not report success.
+            var response = await _apiClient.Account.UpdatePinNumberAsync(newPinNumber);
+            if (response.IsSuccess != true) throw new InvalidOperationException(response.ErrorMessage);
         }
     }
 }

@@ -263,7 +263,8 @@ namespace SymeNix.Features.Register.Services
 
         public async Task SendEmailVerification(string emailAddress)
         {
-            await _apiClient.Registration.SetNewEmailAddressAsync(emailAddress);
+            var response = await _apiClient.Registration.SetNewEmailAddressAsync(emailAddress);
+            if (response.IsSuccess != true) throw new InvalidOperationException(response.ErrorMessage);
         }
 
         public async Task<ApiResponseSendSmsReferAFriendResult> ReferAFriendSendSMS(string refereeMobileNumber)
