@@ -24,6 +24,7 @@ namespace SymeNix.Tests
             app.Post("test/mobile-settings", new { IsHomeReferAFriendButtonActive = referAFriendButton });
             app.CreateMember("sam@example.com", "password1", "07700900200");
             app.Launch().SignIn("sam@example.com", "password1");
+            app.WaitUntilShown("Sam Member");
             return app;
         }
 
@@ -62,6 +63,7 @@ namespace SymeNix.Tests
             app.Tap("Summer glow");
             app.Screen<WebOverlayPopupPage>();
             app.Device.Back();
+            app.Screen<DashboardOffersPage>();
             app.Tap("50 credits");
             app.Screen<BuyOfferPopupPage>();
             app.Tap("Buy");

@@ -176,6 +176,7 @@ namespace SymeNix.Tests
             app.Tap("Terms and Conditions");
             app.Screen<WebOverlayPopupPage>();
             app.Device.Back();
+            app.Screen<RegisterTermsAndConditionsPage>();
             app.Tap("Create Account");
             app.Screen<RegisterTermsAndConditionsPage>();
             System.Threading.Thread.Sleep(500);

@@ -76,23 +76,26 @@ namespace SymeNix.Tests
             Device?.Quit();
         }
 
-        public Page Top => Device.Run(() => Platform.CurrentPage);
+        public Page Top => Device.Run(() => Current);
+
+        /// <summary>The page on top at this moment: a popup, else the page the app shows.</summary>
+        private static Page Current => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Prism.Navigation.PageNavigationService.TopPage();
 
         /// <summary>Waits until a page of the type is on top, and gives it.</summary>
         public T Screen<T>(int timeoutMs = 15000) where T : Page
         {
-            Assert.True(Device.WaitFor(() => Platform.CurrentPage is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Current is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
             return (T)Top;
         }
 
         public string Describe() => Device.Run(() =>
         {
-            var page = Platform.CurrentPage;
+            var page = Current;
             return page == null ? "nothing" : $"{page.GetType().Name} ({string.Join(" | ", Texts(page))})";
         });
 
         /// <summary>Every text the page on top shows.</summary>
-        public List<string> Texts() => Device.Run(() => Texts(Platform.CurrentPage));
+        public List<string> Texts() => Device.Run(() => Texts(Current));
 
         private static List<string> Texts(Page page) => Elements(page).SelectMany(e => e switch
         {
@@ -110,13 +113,13 @@ namespace SymeNix.Tests
         public bool Shows(string text) => Texts().Any(t => t.Contains(text));
 
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
-            Assert.True(Device.WaitFor(() => Texts(Platform.CurrentPage).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
         /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one
         /// (the nth of them, counting from 0).</summary>
         public void Tap(string text, int nth = 0) => Device.Run(() =>
         {
-            var views = Elements(Platform.CurrentPage).OfType<View>().ToList();
+            var views = Elements(Current).OfType<View>().ToList();
             views = views.Where(v => !(v is Label l && l.Text == text) || views.OfType<Label>().Where(x => x.Text == text).Skip(nth).FirstOrDefault() == l).ToList();
             if (views.OfType<Button>().FirstOrDefault(b => b.Text == text) is Button button)
             {
@@ -149,14 +152,14 @@ namespace SymeNix.Tests
         });
 
         /// <summary>Presses the first visible button that matches, such as an icon button without text.</summary>
-        public void Press(Func<Button, bool> which) => Device.Run(() => Press(Elements(Platform.CurrentPage).OfType<Button>().First(which)));
+        public void Press(Func<Button, bool> which) => Device.Run(() => Press(Elements(Current).OfType<Button>().First(which)));
 
         private static void Press(Button button) => ((IButtonController)button).SendClicked();
 
         /// <summary>Holds the button with that text down for a while, then lets it go.</summary>
         public void Hold(string text, int ms)
         {
-            var button = Device.Run(() => Elements(Platform.CurrentPage).OfType<Button>().First(b => b.Text == text));
+            var button = Device.Run(() => Elements(Current).OfType<Button>().First(b => b.Text == text));
             Device.Run(() => ((IButtonController)button).SendPressed());
             System.Threading.Thread.Sleep(ms);
             Device.Run(() => ((IButtonController)button).SendReleased());
@@ -167,19 +170,19 @@ namespace SymeNix.Tests
 
         /// <summary>Types into the first entry that matches, such as one with neither name nor placeholder.</summary>
         public void Type(Func<InputView, bool> which, string text) =>
-            Device.Run(() => Elements(Platform.CurrentPage).OfType<InputView>().First(which).Text = text);
+            Device.Run(() => Elements(Current).OfType<InputView>().First(which).Text = text);
 
         /// <summary>What the entry named x:Name, or with that placeholder, holds.</summary>
         public string TextOf(string entry) => Device.Run(() => Entry(entry).Text);
 
-        private InputView Entry(string entry) => Elements(Platform.CurrentPage).OfType<InputView>()
+        private InputView Entry(string entry) => Elements(Current).OfType<InputView>()
             .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e
                 || e.Parent?.Parent is SymeNix.Controls.Form.FormFieldText field && field.Title == entry);
 
         /// <summary>Ticks or clears the check box named x:Name, or the one beside the label with that text.</summary>
         public void Check(string nameOrLabel, bool isChecked = true) => Device.Run(() =>
         {
-            var boxes = Elements(Platform.CurrentPage).OfType<CheckBox>();
+            var boxes = Elements(Current).OfType<CheckBox>();
             var box = boxes.FirstOrDefault(b => b.FindByName(nameOrLabel) == b)
                 ?? boxes.First(b => ((Layout)b.Parent).Children.OfType<Label>().Any(l => l.Text == nameOrLabel));
             box.IsChecked = isChecked;

@@ -66,14 +66,17 @@ namespace SymeNix.Tests
             app.Tap("View shop & pricing details");
             app.WaitUntilShown("There is no additional info available for this studio.");
             app.Tap("Dismiss");
+            app.Screen<DashboardStudioPage>();
             app.Device.Run(() => ((Xamarin.Forms.Maps.Map)studio.FindByName("map")).Pins.Single(p => p.Label == "Sheffield Fargate").SendMarkerClick());
             app.WaitUntilShown("Sheffield Fargate");
             app.Tap("3D Tour");
             app.Screen<WebOverlayPopupPage>();
             app.Device.Back();
+            app.Screen<DashboardStudioPage>();
             app.Tap("View shop & pricing details");
             app.Screen<WebOverlayPopupPage>();
             app.Device.Back();
+            app.Screen<DashboardStudioPage>();
             app.Tap("Navigate to this studio");
             Assert.True(app.Device.WaitFor(() => DeviceActions.Log.Contains("Map.OpenAsync 53.3816,-1.4684 Sheffield Fargate")));
         }
