@@ -65,6 +65,21 @@ namespace SymeNix.Tests
         }
 
         [Fact]
+        public void OfflineSignInIsStoppedWithAWarning()
+        {
+            using var app = WithMember();
+            app.Screen<HomePage>();
+            app.Tap("Login");
+            app.Screen<LoginPage>();
+            app.Type("Email", "sam@example.com");
+            app.Type("Password", "password1");
+            app.Device.Run(() => Connectivity.SetNetworkAccess(NetworkAccess.None));
+            app.Tap("Login");
+            app.WaitUntilShown("You are offline");
+            Assert.Null(SecureStorage.GetAsync("SetApiKey").Result);
+        }
+
+        [Fact]
         public void MemberWithAnUnverifiedEmailIsAskedToCompleteRegistration()
         {
             using var app = new RunningApp();
