@@ -44,13 +44,6 @@ namespace SymeNix.Tests
             public string this[string name] => _profile.GetProperty(name).ToString();
         }
 
-        private static void ExpectMessage(RunningApp app, string message)
-        {
-            app.WaitUntilShown(message);
-            app.Tap("Dismiss");
-            Assert.True(app.Device.WaitFor(() => !(app.Top is MessagePopupPage)));
-        }
-
         [Fact]
         public void MemberChangesNamePinAndPassword()
         {
@@ -76,11 +69,11 @@ namespace SymeNix.Tests
             app.Screen<EditPinNumberPage>();
             app.Type("newPin", "12");
             app.Tap("Save");
-            ExpectMessage(app, "New PIN number must be 4 numbers.");
+            app.ExpectMessage("New PIN number must be 4 numbers.");
             app.Type("newPin", "4321");
             app.Type("confirmPin", "4322");
             app.Tap("Save");
-            ExpectMessage(app, "Confirmation PIN does not match.");
+            app.ExpectMessage("Confirmation PIN does not match.");
             app.Type("confirmPin", "4321");
             app.Tap("Save");
             app.Screen<EditProfileDetailsPage>();
@@ -89,12 +82,12 @@ namespace SymeNix.Tests
             app.Tap("Change", 3);
             app.Screen<EditPasswordPage>();
             app.Tap("Save");
-            ExpectMessage(app, "Current password is required");
+            app.ExpectMessage("Current password is required");
             app.Type("OLD PASSWORD", "wrong-password");
             app.Type("NEW PASSWORD", "password2");
             app.Type("CONFIRM NEW PASSWORD", "password2");
             app.Tap("Save");
-            ExpectMessage(app, "The current password is incorrect.");
+            app.ExpectMessage("The current password is incorrect.");
             app.Type("OLD PASSWORD", "password1");
             app.Tap("Save");
             app.Screen<EditProfileDetailsPage>();
@@ -110,15 +103,15 @@ namespace SymeNix.Tests
             app.Tap("Change", 1);
             app.Screen<EditMobileNumberPage>();
             app.Tap("Send Verification Code");
-            ExpectMessage(app, "New Phone Number is Required");
+            app.ExpectMessage("New Phone Number is Required");
             app.Type("07*** ******", "07700 900999");
             app.Tap("Send Verification Code");
-            ExpectMessage(app, "An account with this mobile number already exists.");
+            app.ExpectMessage("An account with this mobile number already exists.");
             app.Type("07*** ******", "07700 900201");
             app.Tap("Send Verification Code");
             app.WaitUntilShown("Verification Code Sent");
             app.Tap("Save");
-            ExpectMessage(app, "Verification Code is Required");
+            app.ExpectMessage("Verification Code is Required");
             app.Type("5-Digit Verification code", app.SmsCodeFor("07700900201"));
             app.Tap("Save");
             app.Screen<EditProfileDetailsPage>();
@@ -134,10 +127,10 @@ namespace SymeNix.Tests
             app.Tap("Change", 2);
             app.Screen<EditEmailAddressPage>();
             app.Tap("Verify");
-            ExpectMessage(app, "You have not changed the email address.");
+            app.ExpectMessage("You have not changed the email address.");
             app.Type("NEW EMAIL ADDRESS", "");
             app.Tap("Verify");
-            ExpectMessage(app, "New Email Address is Required.");
+            app.ExpectMessage("New Email Address is Required.");
             app.Type("NEW EMAIL ADDRESS", "taken@example.com");
             app.Tap("Verify");
             app.Screen<MessagePopupPage>();
@@ -239,7 +232,7 @@ namespace SymeNix.Tests
             app.Tap("Add New Card");
             app.Screen<DashboardPaymentDetailsAddCardPage>();
             app.Tap("Save");
-            ExpectMessage(app, "The following fields are missing");
+            app.ExpectMessage("The following fields are missing");
             app.Device.Back();
             app.Screen<DashboardPaymentDetailsDisplayCardsPage>();
 

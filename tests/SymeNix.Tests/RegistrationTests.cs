@@ -79,14 +79,6 @@ namespace SymeNix.Tests
             return app;
         }
 
-        private static void ExpectMessage(RunningApp app, string message)
-        {
-            app.Screen<MessagePopupPage>();
-            app.WaitUntilShown(message);
-            app.Tap("Dismiss");
-            Assert.True(app.Device.WaitFor(() => !(app.Top is MessagePopupPage)));
-        }
-
         [Fact]
         public void MobileNumberMustBeAUkMobileWithoutAnAccount()
         {
@@ -94,10 +86,10 @@ namespace SymeNix.Tests
             app.CreateMember("sam@example.com", "password1", "07700900200");
             app.Launch();
             EnterMobile(app, "");
-            ExpectMessage(app, "You must enter a mobile number");
+            app.ExpectMessage("You must enter a mobile number");
             app.Type("07*** ******", "01234 567890");
             app.Tap("Send Verification Code");
-            ExpectMessage(app, "The number you have entered is not a valid UK number.");
+            app.ExpectMessage("The number you have entered is not a valid UK number.");
 
             app.Type("07*** ******", "07700 900200");
             app.Tap("Send Verification Code");
@@ -118,11 +110,11 @@ namespace SymeNix.Tests
             EnterMobile(app, "07700 900600");
             app.Screen<VerifyMobilePage>();
             app.Tap("Confirm the Code");
-            ExpectMessage(app, "You must enter a verification code");
+            app.ExpectMessage("You must enter a verification code");
             var code = app.SmsCodeFor("07700900600");
             app.Type("Verification Code", code == "11111" ? "22222" : "11111");
             app.Tap("Confirm the Code");
-            ExpectMessage(app, "The verification code is not correct.");
+            app.ExpectMessage("The verification code is not correct.");
         }
 
         [Fact]
@@ -136,7 +128,7 @@ namespace SymeNix.Tests
             Assert.True(app.Device.WaitFor(() => ((Xamarin.Forms.Entry)app.Top.FindByName("DateOfBirth")).Placeholder == "Date of Birth (required)"));
 
             app.Tap("Next");
-            ExpectMessage(app, "The following fields are required: Email, First Name, Last Name, Date of Birth, Postcode, Gender.");
+            app.ExpectMessage("The following fields are required: Email, First Name, Last Name, Date of Birth, Postcode, Gender.");
             app.Type("Email (required)", "not-an-email");
             app.Type("First Name (required)", "Nia");
             app.Type("Last Name (required)", "New");
@@ -144,14 +136,14 @@ namespace SymeNix.Tests
             app.Type("Postcode (required)", "LS1 4AP");
             app.Check("Female");
             app.Tap("Next");
-            ExpectMessage(app, "The format of the email address is invalid.");
+            app.ExpectMessage("The format of the email address is invalid.");
             app.Type("Email (required)", "taken@example.com");
             app.Type("DateOfBirth", "01/02/2990");
             app.Tap("Next");
-            ExpectMessage(app, "Date Of Birth must be in the past.");
+            app.ExpectMessage("Date Of Birth must be in the past.");
             app.Type("DateOfBirth", "01/02/1990");
             app.Tap("Next");
-            ExpectMessage(app, "The specified email is already taken.");
+            app.ExpectMessage("The specified email is already taken.");
         }
 
         [Fact]
@@ -164,11 +156,11 @@ namespace SymeNix.Tests
             app.Type("Password", "short");
             app.Type("Confirm password", "short");
             app.Tap("Next");
-            ExpectMessage(app, "Your password must be at least 8 characters.");
+            app.ExpectMessage("Your password must be at least 8 characters.");
             app.Type("Password", "password1");
             app.Type("Confirm password", "password2");
             app.Tap("Next");
-            ExpectMessage(app, "The entered passwords do not match.");
+            app.ExpectMessage("The entered passwords do not match.");
             app.Type("Confirm password", "password1");
             app.Tap("Next");
 

@@ -115,6 +115,15 @@ namespace SymeNix.Tests
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
             Assert.True(Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
+        /// <summary>Waits for the message popup saying it, and dismisses it.</summary>
+        public void ExpectMessage(string message)
+        {
+            Screen<SymeNix.Features.MessagePopupPage>();
+            WaitUntilShown(message);
+            Tap("Dismiss");
+            Assert.True(Device.WaitFor(() => !(Current is SymeNix.Features.MessagePopupPage)));
+        }
+
         /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one
         /// (the nth of them, counting from 0).</summary>
         public void Tap(string text, int nth = 0) => Device.Run(() =>

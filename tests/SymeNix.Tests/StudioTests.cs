@@ -27,22 +27,15 @@ namespace SymeNix.Tests
 
         private static string[] Results(RunningApp app) => app.Texts().Where(t => Studios.Contains(t)).ToArray();
 
-        private static void ExpectMessage(RunningApp app, string message)
-        {
-            app.WaitUntilShown(message);
-            app.Tap("Dismiss");
-            Assert.True(app.Device.WaitFor(() => app.Top is DashboardFindAStudioPage));
-        }
-
         [Fact]
         public void SearchListsTheNearestFirstAndAStudioShowsItsMapAndLinks()
         {
             using var app = AtStudios();
             app.Tap("Search");
-            ExpectMessage(app, "Please enter a valid postcode.");
+            app.ExpectMessage("Please enter a valid postcode.");
             app.Type("Search by postcode/city", "ZZ9 9ZZ");
             app.Tap("Search");
-            ExpectMessage(app, "There was an error retrieving your nearest studios.");
+            app.ExpectMessage("There was an error retrieving your nearest studios.");
             app.Type("Search by postcode/city", "YO1");
             app.Tap("Search");
             app.WaitUntilShown("Search Results");
@@ -86,11 +79,11 @@ namespace SymeNix.Tests
         {
             using var app = AtStudios();
             app.Tap("Auto-detect my location");
-            ExpectMessage(app, "Location is disabled on your device.");
+            app.ExpectMessage("Location is disabled on your device.");
 
             Environment.SetEnvironmentVariable("SYMENIX_DENIED_PERMISSIONS", "LocationWhenInUse");
             app.Tap("Auto-detect my location");
-            ExpectMessage(app, "You have denied the location permission for this app.");
+            app.ExpectMessage("You have denied the location permission for this app.");
 
             Environment.SetEnvironmentVariable("SYMENIX_DENIED_PERMISSIONS", null);
             Environment.SetEnvironmentVariable("SYMENIX_LOCATION", "53.39,-1.47");
