@@ -73,6 +73,31 @@ namespace SymeNix.Tests
         }
 
         [Fact]
+        public void MemberCanLeaveTheIdStepToVerifyLater()
+        {
+            using var app = SignedIn(ageVerified: false);
+            app.WaitUntilShown("Please verify your age");
+            app.Tap("Please verify your age");
+            app.Tap("Verify now");
+            app.Screen<VerifyAgeTakeProfilePhotoPage>();
+            app.Tap("Take Photo");
+            app.Screen<VerifyAgeTakeVideoPage>();
+            app.Hold("Hold to record", 1500);
+            app.WaitUntilShown("Record again (optional)", 5000);
+            app.Tap("Continue");
+            app.Screen<VerifyAgeTakeDocumentPhotoPage>();
+            app.Tap("Verify later");
+            app.Screen<VerifyLaterPopupPage>();
+            app.Tap("Cancel");
+            app.Screen<VerifyAgeTakeDocumentPhotoPage>();
+            app.Tap("Verify later");
+            app.Screen<VerifyLaterPopupPage>();
+            app.Tap("Verify later");
+            app.Screen<DashboardHomePage>();
+            Assert.Equal((int)MobileVerificationStatus.Required, Status(app));
+        }
+
+        [Fact]
         public void RejectedAttemptShowsItsReasonAndCanBeMadeAgain()
         {
             using var app = SignedIn(ageVerified: false);
