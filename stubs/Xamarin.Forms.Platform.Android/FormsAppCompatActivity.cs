@@ -26,10 +26,10 @@ namespace Xamarin.Forms.Platform.Android
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
-            _platform = _platform ?? new Platform(this, application);
+            _platform = _platform ?? new Platform(this);
             application.SendStart();
             CheckForAppLink(Intent);
-            _platform.Refresh();
+            _platform.Attach(application);
         }
 
         public override void OnBackPressed()

@@ -23,17 +23,22 @@ namespace Xamarin.Forms.Platform.Android
         private Page _mainPage;
         private Page _page;
 
-        internal Platform(Context context, Application application)
+        internal Platform(Context context)
         {
             _context = context;
             Looper.MainLooper.Idle += Refresh;
-            // Views get their renderers as they join the app, before anyone talks to them.
-            application.DescendantAdded += (sender, e) => CreateRenderers(e.Element);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
             {
                 CurrentAlert = alert;
                 Console.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Accept}] [{alert.Cancel}]");
             });
+        }
+
+        /// <summary>Shows the application: its views get their renderers as they join it, before anyone talks to them.</summary>
+        internal void Attach(Application application)
+        {
+            application.DescendantAdded += (sender, e) => CreateRenderers(e.Element);
+            Refresh();
         }
 
         /// <summary>The alert dialog on show, until a button of it is pressed.</summary>

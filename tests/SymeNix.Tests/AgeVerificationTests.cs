@@ -25,12 +25,6 @@ namespace SymeNix.Tests
         private static int Status(RunningApp app) =>
             app.Member("sam@example.com").GetProperty("Profile").GetProperty("VerificationStatus").GetInt32();
 
-        private static void Refresh(RunningApp app)
-        {
-            app.Device.Pause();
-            app.Device.Resume();
-        }
-
         [Fact]
         public void MemberVerifiesAgeThroughTheCamerasAndIsApproved()
         {
@@ -61,8 +55,7 @@ namespace SymeNix.Tests
             Assert.Equal((int)MobileVerificationStatus.Pending, Status(app));
 
             app.Post("test/members/sam@example.com/age-check", new { Approve = true });
-            Refresh(app);
-            app.WaitUntilShown("Account verified, ready to use");
+            app.RefreshUntilShown("Account verified, ready to use");
             Assert.True(app.TapTab("Login"));
             app.Screen<DashboardSignInPage>();
             app.Tap("Account verified, ready to use");
@@ -103,8 +96,7 @@ namespace SymeNix.Tests
             using var app = SignedIn(ageVerified: false);
             app.AsMember("sam@example.com", "password1").Post("api/Account/VerifyAge", new { ProfileImage = new byte[] { 1 }, DocumentImage = new byte[] { 2 }, Video = new byte[] { 3 } });
             app.Post("test/members/sam@example.com/age-check", new { Approve = false, Reason = "the photo was blurred" });
-            Refresh(app);
-            app.WaitUntilShown("Age verification failed");
+            app.RefreshUntilShown("Age verification failed");
             app.Tap("Age verification failed");
             app.Screen<AgeVerificationRejectedPopupPage>();
             app.WaitUntilShown("the photo was blurred");
@@ -131,8 +123,7 @@ namespace SymeNix.Tests
         {
             using var app = SignedIn(ageVerified: true);
             app.Post("test/members/sam@example.com/app-request", new { Flags = (int)MobileAppRequest.RequestUpdateAccountPhoto });
-            Refresh(app);
-            app.WaitUntilShown("Please update your account photo");
+            app.RefreshUntilShown("Please update your account photo");
             app.Tap("Please update your account photo");
             var page = app.Screen<UpdateProfilePhotoPage>();
             app.Tap("Take Photo");

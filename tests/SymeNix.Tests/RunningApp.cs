@@ -115,6 +115,19 @@ namespace SymeNix.Tests
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
             Assert.True(Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
+        /// <summary>Brings the app back to the foreground, which reloads the profile, until the text shows.</summary>
+        public void RefreshUntilShown(string text)
+        {
+            var shown = false;
+            for (var attempt = 0; attempt < 10 && !shown; attempt++)
+            {
+                Device.Pause();
+                Device.Resume();
+                shown = Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), 1500);
+            }
+            Assert.True(shown, $"\"{text}\" is not shown; the screen shows {Describe()}.");
+        }
+
         /// <summary>Waits for the message popup saying it, and dismisses it.</summary>
         public void ExpectMessage(string message)
         {

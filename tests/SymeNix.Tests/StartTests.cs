@@ -90,9 +90,7 @@ namespace SymeNix.Tests
             Assert.True(app.Device.WaitFor(() => !app.Texts().Contains("You are offline")));
 
             app.AsMember("sam@example.com", "password1").Post("api/Account/UpdateName?firstName=Samantha&lastName=Member", new { });
-            app.Device.Pause();
-            app.Device.Resume();
-            app.WaitUntilShown("Samantha Member");
+            app.RefreshUntilShown("Samantha Member");
         }
     }
 }
