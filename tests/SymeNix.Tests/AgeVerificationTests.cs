@@ -72,13 +72,7 @@ namespace SymeNix.Tests
             app.WaitUntilShown("Please verify your age");
             app.Tap("Please verify your age");
             app.Tap("Verify now");
-            app.Screen<VerifyAgeTakeProfilePhotoPage>();
-            app.Tap("Take Photo");
-            app.Screen<VerifyAgeTakeVideoPage>();
-            app.Hold("Hold to record", 1500);
-            app.WaitUntilShown("Record again (optional)", 5000);
-            app.Tap("Continue");
-            app.Screen<VerifyAgeTakeDocumentPhotoPage>();
+            app.CapturePhotoAndVideo();
             app.Tap("Verify later");
             app.Screen<VerifyLaterPopupPage>();
             app.Tap("Cancel");

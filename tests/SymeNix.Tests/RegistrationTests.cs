@@ -44,13 +44,7 @@ namespace SymeNix.Tests
             app.Type("Confirm password", "password1");
             app.Tap("Next");
 
-            app.Screen<VerifyAgeTakeProfilePhotoPage>();
-            app.Tap("Take Photo");
-            app.Screen<VerifyAgeTakeVideoPage>();
-            app.Hold("Hold to record", 1500);
-            app.WaitUntilShown("Continue", 5000);
-            app.Tap("Continue");
-            app.Screen<VerifyAgeTakeDocumentPhotoPage>();
+            app.CapturePhotoAndVideo();
             app.Tap("Take Photo");
 
             app.Screen<RegisterTermsAndConditionsPage>();

@@ -115,6 +115,18 @@ namespace SymeNix.Tests
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
             Assert.True(Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
+        /// <summary>Takes the profile photo and records the video, and waits on the ID document page.</summary>
+        public void CapturePhotoAndVideo()
+        {
+            Screen<SymeNix.Features.AgeVerification.VerifyAgeTakeProfilePhotoPage>();
+            Tap("Take Photo");
+            Screen<SymeNix.Features.Home.VerifyAgeTakeVideoPage>();
+            Hold("Hold to record", 1500);
+            WaitUntilShown("Record again (optional)", 5000);
+            Tap("Continue");
+            Screen<SymeNix.Features.Home.VerifyAgeTakeDocumentPhotoPage>();
+        }
+
         /// <summary>Brings the app back to the foreground, which reloads the profile, until the text shows.</summary>
         public void RefreshUntilShown(string text)
         {
