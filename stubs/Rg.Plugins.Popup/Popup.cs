@@ -126,10 +126,10 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>On Android it takes the activity; here the popups need nothing from it.</summary>
-        public static void Init(object context) => IsInitialized = true;
+        public static void Init(object context)
+        {
+        }
 
         /// <summary>Offers Back to the top popup; true when there is one, which the caller then closes.</summary>
         public static bool SendBackPressed(Action backPressedHandler = null)

@@ -55,9 +55,6 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The page on top of the screen.</summary>
         public static Page CurrentPage { get; private set; }
 
-        /// <summary>Raised when another page comes on top.</summary>
-        public static event EventHandler<Page> CurrentPageChanged;
-
         internal void Refresh()
         {
             var application = Application.Current;
@@ -86,7 +83,6 @@ namespace Xamarin.Forms.Platform.Android
             CurrentPage = top;
             CreateRenderers(top);
             Console.WriteLine($"[screen] {top.GetType().Name}: {top.Title}");
-            CurrentPageChanged?.Invoke(this, top);
         }
 
         private static Page FindTopPage(Page page)
