@@ -35,6 +35,7 @@ using SymeNix.Services.NetworkConnectivity;
 using SymeNix.Services.SecureSettings;
 using SymeNix.Services.Settings;
 using SymeNix.Services.UserInteraction;
+using SymeNix.ViewModels;
 
 using DryIoc;
 
@@ -270,7 +271,7 @@ namespace SymeNix
 			containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
 			containerRegistry.RegisterForNavigation<MessagePopupPage, MessagePopupPageViewModel>();
 
-			containerRegistry.RegisterForNavigation<RedeemVoucherPage, CheckOutPageViewModel>();
+			containerRegistry.RegisterForNavigation<RedeemVoucherPage, RedeemVoucherViewModel>();
 
 			containerRegistry.RegisterForNavigation<ReferAFriendConfirmationPage, ReferAFriendConfirmationPageViewModel>();
 			containerRegistry.RegisterForNavigation<ReferAFriendMobileNumberPage, ReferAFriendMobileNumberPageViewModel>();

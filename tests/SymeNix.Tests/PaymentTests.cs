@@ -127,17 +127,31 @@ namespace SymeNix.Tests
         }
 
         [Fact]
-        public void RedeemVoucherPageValidatesTheCode()
+        public void GiftCardRedeemedOnItsPageCreditsTheMemberOnce()
         {
-            using var app = AtCheckoutOfTheHomeOffer();
-            app.Post("test/vouchers", new { Code = "GIFT9", Amount = 10 });
-            app.Device.Back();
+            using var app = new RunningApp();
+            app.CreateMember("sam@example.com", "password1", "07700900200");
+            app.Post("test/vouchers", new { Code = "GIFT9", Amount = 25 });
+            app.Launch().SignIn("sam@example.com", "password1");
+            void Redeem()
+            {
+                app.Tap("Redeem voucher");
+                app.Screen<RedeemVoucherPage>();
+                app.Type(e => e is Entry entry && entry.MaxLength == 5, "GIFT9");
+                app.Tap("Redeem");
+            }
+            Redeem();
+            app.Screen<CheckOutConfirmationPage>();
+            // The amount rolls in one digit a label.
+            Assert.True(app.Device.WaitFor(() => string.Concat(app.Texts()).Contains("credited with25Credits")));
+            app.Tap("Awesome!");
             app.Screen<DashboardHomePage>();
-            app.Tap("Redeem voucher");
-            app.Screen<RedeemVoucherPage>();
-            app.Type(e => e is Entry entry && entry.MaxLength == 5, "GIFT9");
-            app.Tap("Redeem");
-            app.WaitUntilShown("\uF12C");
+            app.WaitUntilShown("0 minutes · 25 credits");
+
+            Redeem();
+            app.WaitUntilShown("This gift card/voucher code is not valid or has already been used.");
+            app.Tap("Dismiss");
+            app.WaitUntilShown("\uF156");
         }
 
         [Theory]

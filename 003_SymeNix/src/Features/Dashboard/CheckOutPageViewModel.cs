@@ -281,31 +281,7 @@ namespace SymeNix.Features.Dashboard {
                     else if (response.Result.StripeCheckoutUrl == null) {
                         progressDialog.Hide();
 
-                        HttpResponseMessage responseMessage =
-                            await EcommerceService.VoucherOnlyPayment();
-                        if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK) {
-                            // Navigation must happen on the main thread, and this code is running
-                            // inside Task.Run.
-                            MainThread.BeginInvokeOnMainThread(async () => {
-                                await Shell.Current.Navigation.PushAsync(
-                                    new CheckOutConfirmationPage(true));
-
-                                // ToList takes a snapshot first, because removing pages while
-                                // enumerating NavigationStack directly would modify the collection
-                                // during iteration. The confirmation page is pushed before the
-                                // others are removed, so the stack is never empty.
-                                foreach (Page page in Shell.Current.Navigation.NavigationStack
-                                    .Where(x => x != null).ToList()) {
-                                    if (page.GetType() != typeof(CheckOutConfirmationPage)) {
-                                        Shell.Current.Navigation.RemovePage(page);
-                                    }
-                                }
-                            });
-                        }
-                        else {
-                            await UserInteractionService.ShowFailureMessagePopupAsync(
-                                $"There was an error processing your order: {responseMessage.ReasonPhrase}.");
-                        }
+                        await PayWithVoucherOnlyAsync(EcommerceService, UserInteractionService);
                     }
                     else {
                         progressDialog.Hide();
@@ -318,6 +294,39 @@ namespace SymeNix.Features.Dashboard {
                 progressDialog.Hide();
                 await UserInteractionService.ShowFailureMessagePopupAsync(
                     "There was an error processing your order.");
+            }
+        }
+
+        /// <summary>
+        /// Pays a basket that its voucher covers in full, then leaves the confirmation page alone
+        /// on the stack, or shows why the server refused the payment.
+        /// </summary>
+        internal static async Task PayWithVoucherOnlyAsync(IEcommerceService ecommerceService,
+            IUserInteractionService userInteractionService) {
+            HttpResponseMessage responseMessage =
+                await ecommerceService.VoucherOnlyPayment();
+            if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK) {
+                // Navigation must happen on the main thread, and the caller may be running
+                // inside Task.Run.
+                MainThread.BeginInvokeOnMainThread(async () => {
+                    await Shell.Current.Navigation.PushAsync(
+                        new CheckOutConfirmationPage(true));
+
+                    // ToList takes a snapshot first, because removing pages while
+                    // enumerating NavigationStack directly would modify the collection
+                    // during iteration. The confirmation page is pushed before the
+                    // others are removed, so the stack is never empty.
+                    foreach (Page page in Shell.Current.Navigation.NavigationStack
+                        .Where(x => x != null).ToList()) {
+                        if (page.GetType() != typeof(CheckOutConfirmationPage)) {
+                            Shell.Current.Navigation.RemovePage(page);
+                        }
+                    }
+                });
+            }
+            else {
+                await userInteractionService.ShowFailureMessagePopupAsync(
+                    $"There was an error processing your order: {responseMessage.ReasonPhrase}.");
             }
         }
 
@@ -578,48 +587,57 @@ namespace SymeNix.Features.Dashboard {
                     return;
                 }
 
-                if (await UserInteractionService.WarnUserIfNoConnectivityAsync()) {
+                ApiResponseVoucherCode response = await ValidateVoucherCodeAsync(VoucherCode,
+                    EcommerceService, UserInteractionService);
+                if (response == null) {
                     return;
                 }
 
-                // A null code fails this check as well, because a null length is never equal to 5.
-                // For example, "AB12" is rejected here before any network call is made.
-                if (VoucherCode?.Length != 5) {
-                    await UserInteractionService.ShowErrorMessagePopupAsync(
-                        "The gift card/voucher code must be 5 characters long");
-                    return;
-                }
-
-                using (UserInteractionService.ShowProgressDialog("Checking voucher")) {
-                    await Task.Run(async () => {
-                        ApiResponseVoucherCode response =
-                            await EcommerceService.ValidateVoucherCode(VoucherCode);
-
-                        // Bound properties and popups are updated on the main thread, because this
-                        // continuation runs on a worker thread.
-                        MainThread.BeginInvokeOnMainThread(async () => {
-                            if (response.IsSuccess == true) {
-                                EcommerceService.Basket.VoucherCode = VoucherCode;
-                                RedeemVoucherButtonText = "Remove";
-                                // A successful validation is expected to carry an amount. Value
-                                // throws if it is missing, and that exception is not caught by the
-                                // outer catch because it is raised inside the main-thread
-                                // callback.
-                                EcommerceService.Basket.VoucherAmount = response.Result.Amount!.Value;
-                                IsVoucherValid = true;
-                                InvokeScrollToTop();
-                            }
-                            else {
-                                IsVoucherValid = false;
-                                await UserInteractionService.ShowErrorMessagePopupAsync(
-                                    response.ErrorMessage);
-                            }
-                        });
-                    });
-                }
+                // Bound properties and popups are updated on the main thread.
+                MainThread.BeginInvokeOnMainThread(async () => {
+                    if (response.IsSuccess == true) {
+                        EcommerceService.Basket.VoucherCode = VoucherCode;
+                        RedeemVoucherButtonText = "Remove";
+                        // A successful validation is expected to carry an amount. Value
+                        // throws if it is missing, and that exception is not caught by the
+                        // outer catch because it is raised inside the main-thread
+                        // callback.
+                        EcommerceService.Basket.VoucherAmount = response.Result.Amount!.Value;
+                        IsVoucherValid = true;
+                        InvokeScrollToTop();
+                    }
+                    else {
+                        IsVoucherValid = false;
+                        await UserInteractionService.ShowErrorMessagePopupAsync(
+                            response.ErrorMessage);
+                    }
+                });
             }
             catch (Exception exception) {
                 await UserInteractionService.ShowErrorMessagePopupAndLogExceptionAsync(exception);
+            }
+        }
+
+        /// <summary>
+        /// Checks a gift card or voucher code: a connection first, then five characters, then the
+        /// server. Null when a check stopped it, after its message; else the server's answer.
+        /// </summary>
+        internal static async Task<ApiResponseVoucherCode> ValidateVoucherCodeAsync(String code,
+            IEcommerceService ecommerceService, IUserInteractionService userInteractionService) {
+            if (await userInteractionService.WarnUserIfNoConnectivityAsync()) {
+                return null;
+            }
+
+            // A null code fails this check as well, because a null length is never equal to 5.
+            // For example, "AB12" is rejected here before any network call is made.
+            if (code?.Length != 5) {
+                await userInteractionService.ShowErrorMessagePopupAsync(
+                    "The gift card/voucher code must be 5 characters long");
+                return null;
+            }
+
+            using (userInteractionService.ShowProgressDialog("Checking voucher")) {
+                return await Task.Run(() => ecommerceService.ValidateVoucherCode(code));
             }
         }
 

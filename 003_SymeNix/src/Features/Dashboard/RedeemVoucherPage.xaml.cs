@@ -1,3 +1,4 @@
+using SymeNix.ViewModels;
 using Prism.Ioc;
 using Prism;
 using Xamarin.CommunityToolkit.Effects;
@@ -13,7 +14,7 @@ namespace SymeNix.Features.Dashboard
 
             // Every XAML binding on this page, including Dashboard.ContentMargin, reads this
             // container-resolved view model.
-            BindingContext = PrismApplicationBase.Current.Container.Resolve<CheckOutPageViewModel>();
+            BindingContext = PrismApplicationBase.Current.Container.Resolve<RedeemVoucherViewModel>();
         }
     }
 }
