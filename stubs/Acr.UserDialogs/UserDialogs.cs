@@ -51,8 +51,6 @@ namespace Acr.UserDialogs
 
         public bool IsLoading => _loadingCount > 0;
 
-        public event EventHandler DialogShown;
-
         public IProgressDialog Loading(string title = null)
         {
             var dialog = new ProgressDialog(this) { Title = title };
@@ -65,7 +63,6 @@ namespace Acr.UserDialogs
             var dialog = new ShownDialog { Title = title, Message = message, OkText = okText ?? "Ok", CancelText = cancelText ?? "Cancel" };
             Current = dialog;
             cancelToken?.Register(() => Answer(false));
-            DialogShown?.Invoke(this, EventArgs.Empty);
             return dialog.Answer.Task;
         }
 

@@ -12,7 +12,7 @@ using Android.OS;
 
 namespace Android.Launcher
 {
-    public sealed class Device
+    public sealed partial class Device
     {
         private readonly Thread _mainThread;
 

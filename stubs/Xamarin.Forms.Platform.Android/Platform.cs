@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Forms' Android platform (it can't run here): the screen. Whenever the main
 // looper is idle it finds the page on top (a popup, a modal page, else the current page of the
-// main page), sends it Appearing and the page it covers Disappearing, prints it as the screen
-// would show it, gives views their registered renderers as they join the app, and keeps the alert
-// dialog a page shows until a test answers it.
+// main page), sends it Appearing and the page it covers Disappearing, gives views their registered
+// renderers as they join the app, and keeps the alert dialog a page shows until it is answered.
+// The host (the launcher stand-in) reads the screen and prints it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +27,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             _context = context;
             Looper.MainLooper.Idle += Refresh;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
-            {
-                CurrentAlert = alert;
-                Console.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Accept}] [{alert.Cancel}]");
-            });
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => CurrentAlert = alert);
         }
 
         /// <summary>Shows the application: its views get their renderers as they join it, before anyone talks to them.</summary>
@@ -82,7 +78,6 @@ namespace Xamarin.Forms.Platform.Android
                 return;
             CurrentPage = top;
             CreateRenderers(top);
-            Console.WriteLine($"[screen] {top.GetType().Name}: {top.Title}");
         }
 
         private static Page FindTopPage(Page page)

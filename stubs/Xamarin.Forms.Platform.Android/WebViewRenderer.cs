@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms' Android web view (a browser is not rebuilt here): it fetches the
 // page the WebView is given, follows redirects and a page's own refresh, and tells the WebView
-// of each address it goes to, as the browser's navigation events would. It renders nothing.
+// of each address it goes to, as the browser's navigation events would, a load that fails included.
+// It renders nothing.
 using System;
 using System.Linq;
 using System.Net.Http;
@@ -46,7 +47,19 @@ namespace Xamarin.Forms.Platform.Android
                 if (navigating.Cancel || !url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                     return;
                 string html;
-                using (var response = await Http.GetAsync(url))
+                HttpResponseMessage loaded;
+                try
+                {
+                    loaded = await Http.GetAsync(url);
+                }
+                catch (HttpRequestException)
+                {
+                    // As Android's WebView does, a page that can't be loaded (no such host, no
+                    // connection) ends its navigation as failed.
+                    controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Failure));
+                    return;
+                }
+                using (var response = loaded)
                 {
                     if (response.Headers.Location != null)
                     {

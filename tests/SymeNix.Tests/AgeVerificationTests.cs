@@ -108,7 +108,7 @@ namespace SymeNix.Tests
             app.Screen<AgeVerificationRequiredPopupPage>();
             app.Tap("Verify now");
             Assert.True(app.Device.WaitFor(() => Platform.CurrentAlert?.Title == "Unable to proceed"));
-            app.Device.Run(() => Platform.AnswerAlert(true));
+            app.Device.Answer(true);
             app.Screen<DashboardHomePage>();
         }
 

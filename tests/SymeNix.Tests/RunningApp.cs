@@ -76,44 +76,25 @@ namespace SymeNix.Tests
             Device?.Quit();
         }
 
-        public Page Top => Device.Run(() => Current);
-
         /// <summary>The page on top at this moment: a popup, else the page the app shows.</summary>
-        private static Page Current => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Prism.Navigation.PageNavigationService.TopPage();
+        public Page Top => Device.Top;
 
         /// <summary>Waits until a page of the type is on top, and gives it.</summary>
         public T Screen<T>(int timeoutMs = 15000) where T : Page
         {
-            Assert.True(Device.WaitFor(() => Current is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Top is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
             return (T)Top;
         }
 
-        public string Describe() => Device.Run(() =>
-        {
-            var page = Current;
-            return page == null ? "nothing" : $"{page.GetType().Name} ({string.Join(" | ", Texts(page))})";
-        });
+        public string Describe() => Device.Describe();
 
         /// <summary>Every text the page on top shows.</summary>
-        public List<string> Texts() => Device.Run(() => Texts(Current));
-
-        private static List<string> Texts(Page page) => Elements(page).SelectMany(e => e switch
-        {
-            Label l when l.FormattedText != null => new[] { string.Concat(l.FormattedText.Spans.Select(s => s.Text)) },
-            Label l => new[] { l.Text },
-            Button b => new[] { b.Text },
-            _ => new string[0],
-        }).Where(t => !string.IsNullOrEmpty(t)).ToList();
-
-        /// <summary>The element and what it shows, leaving out what is hidden.</summary>
-        private static IEnumerable<Element> Elements(Element root) => root is VisualElement v && !v.IsVisible
-            ? Enumerable.Empty<Element>()
-            : new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
+        public List<string> Texts() => Device.Texts();
 
         public bool Shows(string text) => Texts().Any(t => t.Contains(text));
 
         public void WaitUntilShown(string text, int timeoutMs = 15000) =>
-            Assert.True(Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Shows(text), timeoutMs), $"\"{text}\" is not shown; the screen shows {Describe()}.");
 
         /// <summary>Takes the profile photo and records the video, and waits on the ID document page.</summary>
         public void CapturePhotoAndVideo()
@@ -135,7 +116,7 @@ namespace SymeNix.Tests
             {
                 Device.Pause();
                 Device.Resume();
-                shown = Device.WaitFor(() => Texts(Current).Any(t => t.Contains(text)), 1500);
+                shown = Device.WaitFor(() => Shows(text), 1500);
             }
             Assert.True(shown, $"\"{text}\" is not shown; the screen shows {Describe()}.");
         }
@@ -146,81 +127,25 @@ namespace SymeNix.Tests
             Screen<SymeNix.Features.MessagePopupPage>();
             WaitUntilShown(message);
             Tap("Dismiss");
-            Assert.True(Device.WaitFor(() => !(Current is SymeNix.Features.MessagePopupPage)));
+            Assert.True(Device.WaitFor(() => !(Top is SymeNix.Features.MessagePopupPage)));
         }
 
-        /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one
-        /// (the nth of them, counting from 0).</summary>
-        public void Tap(string text, int nth = 0) => Device.Run(() =>
-        {
-            var views = Elements(Current).OfType<View>().ToList();
-            views = views.Where(v => !(v is Label l && l.Text == text) || views.OfType<Label>().Where(x => x.Text == text).Skip(nth).FirstOrDefault() == l).ToList();
-            if (views.OfType<Button>().FirstOrDefault(b => b.Text == text) is Button button)
-            {
-                Press(button);
-                return;
-            }
-            foreach (var label in views.OfType<Label>())
-            {
-                var span = label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text);
-                if (label.Text != text && span == null)
-                    continue;
-                // The tap lands on the span, else on the label or the nearest view around it that listens.
-                var listener = span?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                for (Element e = label; listener == null && e is View v; e = e.Parent)
-                {
-                    listener = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                    if (listener != null)
-                    {
-                        listener.SendTapped(v);
-                        return;
-                    }
-                }
-                if (listener != null)
-                {
-                    listener.SendTapped(label);
-                    return;
-                }
-            }
-            throw new InvalidOperationException($"Nothing shows \"{text}\" to tap; the screen shows {Describe()}.");
-        });
+        // The screen and touch are the launcher's: the tests touch the app through the same Device calls as a person at ./start.
+        public void Tap(string text, int nth = 0) => Device.Tap(text, nth);
 
-        /// <summary>Presses the first visible button that matches, such as an icon button without text.</summary>
-        public void Press(Func<Button, bool> which) => Device.Run(() => Press(Elements(Current).OfType<Button>().First(which)));
+        public void Press(Func<Button, bool> which) => Device.Press(which);
 
-        private static void Press(Button button) => ((IButtonController)button).SendClicked();
+        public void Hold(string text, int ms) => Device.Hold(text, ms);
 
-        /// <summary>Holds the button with that text down for a while, then lets it go.</summary>
-        public void Hold(string text, int ms)
-        {
-            var button = Device.Run(() => Elements(Current).OfType<Button>().First(b => b.Text == text));
-            Device.Run(() => ((IButtonController)button).SendPressed());
-            System.Threading.Thread.Sleep(ms);
-            Device.Run(() => ((IButtonController)button).SendReleased());
-        }
+        public void Type(string entry, string text) => Device.Type(entry, text);
 
-        /// <summary>Types into the entry named x:Name, or with that placeholder.</summary>
-        public void Type(string entry, string text) => Device.Run(() => Entry(entry).Text = text);
+        public void Type(Func<InputView, bool> which, string text) => Device.Type(which, text);
 
-        /// <summary>Types into the first entry that matches, such as one with neither name nor placeholder.</summary>
-        public void Type(Func<InputView, bool> which, string text) =>
-            Device.Run(() => Elements(Current).OfType<InputView>().First(which).Text = text);
+        public string TextOf(string entry) => Device.TextOf(entry);
 
-        /// <summary>What the entry named x:Name, or with that placeholder, holds.</summary>
-        public string TextOf(string entry) => Device.Run(() => Entry(entry).Text);
+        public void Check(string nameOrLabel, bool isChecked = true) => Device.Check(nameOrLabel, isChecked);
 
-        private InputView Entry(string entry) => Elements(Current).OfType<InputView>()
-            .First(e => e.StyleId == entry || (e is Entry en && en.Placeholder == entry) || e.FindByName(entry) == e
-                || e.Parent?.Parent is SymeNix.Controls.Form.FormFieldText field && field.Title == entry);
-
-        /// <summary>Ticks or clears the check box named x:Name, or the one beside the label with that text.</summary>
-        public void Check(string nameOrLabel, bool isChecked = true) => Device.Run(() =>
-        {
-            var boxes = Elements(Current).OfType<CheckBox>();
-            var box = boxes.FirstOrDefault(b => b.FindByName(nameOrLabel) == b)
-                ?? boxes.First(b => ((Layout)b.Parent).Children.OfType<Label>().Any(l => l.Text == nameOrLabel));
-            box.IsChecked = isChecked;
-        });
+        public bool TapTab(string title) => Device.TapTab(title);
 
         /// <summary>Opens the first link of the last e-mail to the address, as a click on it does.</summary>
         public void FollowLinkIn(string email) =>
@@ -246,17 +171,6 @@ namespace SymeNix.Tests
             Post("api/Registration/CreateAccount", new { FirstName = "Sam", LastName = "Member", MobileNumber = phone, VerificationCode = code, EmailAddress = email, Password = password, AgeVerificationSkipped = ageVerified });
             FollowLinkIn(email);
         }
-
-        /// <summary>Taps a tab of the dashboard's tab bar; a disabled tab does not react.</summary>
-        public bool TapTab(string title) => Device.Run(() =>
-        {
-            var shell = (Shell)Application.Current.MainPage;
-            var tab = shell.CurrentItem.Items.First(t => t.Title == title);
-            if (!tab.IsEnabled)
-                return false;
-            shell.CurrentItem.CurrentItem = tab;
-            return true;
-        });
 
         /// <summary>Signs in on the login page reached from the home page.</summary>
         public void SignIn(string email, string password)

@@ -40,7 +40,7 @@ namespace SymeNix.Tests
             app.Screen<DashboardProfilePage>();
             app.Tap("Logout");
             Assert.True(app.Device.WaitFor(() => ((UserDialogsImplementation)UserDialogs.Instance).Current?.Title == "Confirm logout"));
-            ((UserDialogsImplementation)UserDialogs.Instance).Answer(true);
+            app.Device.Answer(true);
             app.Screen<HomePage>();
             Assert.Null(SecureStorage.GetAsync("SetApiKey").Result);
             app.Launch().Screen<HomePage>();

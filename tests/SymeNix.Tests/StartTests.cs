@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using SymeNix.Constants;
 using SymeNix.Features.Dashboard;
 using SymeNix.Features.Home;
@@ -91,6 +96,53 @@ namespace SymeNix.Tests
 
             app.AsMember("sam@example.com", "password1").Post("api/Account/UpdateName?firstName=Samantha&lastName=Member", new { });
             app.RefreshUntilShown("Samantha Member");
+        }
+
+        /// <summary>What a person types at ./start: a line each time one is asked for.</summary>
+        private sealed class Keyboard : TextReader
+        {
+            public readonly BlockingCollection<string> Lines = new BlockingCollection<string>();
+
+            public override string ReadLine() => Lines.Take();
+        }
+
+        [Fact]
+        public void PersonAtTheStartSignsInByTypingWhatTheScreenShows()
+        {
+            using var app = new RunningApp();
+            app.CreateMember("sam@example.com", "password1", "07700900200");
+            var screen = new StringWriter();
+            var keyboard = new Keyboard();
+            var (output, input) = (Console.Out, Console.In);
+            Console.SetOut(TextWriter.Synchronized(screen));
+            Console.SetIn(keyboard);
+            try
+            {
+                var launcher = Task.Run(Android.Launcher.Program.Main);
+                void Expect(string shown) =>
+                    Assert.True(SpinWait.SpinUntil(() => screen.ToString().Contains(shown), 15000), screen.ToString());
+                void Enter(string line, string shown)
+                {
+                    keyboard.Lines.Add(line);
+                    Expect(shown);
+                }
+                Expect("[screen] HomePage: Your Tanning Experts | [Login] | [Sign Up to the App] | [Continue as a Guest]");
+                Enter("tap Login", "[screen] LoginPage: Login | Use your email address and password | Email: \"\" | Password: \"\"");
+                Enter("type Email = sam@example.com", "Email: \"sam@example.com\"");
+                Enter("type Password = password1", "Password: \"•••••••••\"");
+                Enter("tap Sign in", "Nothing shows \"Sign in\" to tap; the screen shows LoginPage:");
+                Enter("tap Login", "[screen] DashboardHomePage:");
+                Enter("tap Account", "[screen] DashboardProfilePage:");
+                Enter("tap Logout", "dialog Confirm logout: Are you sure you want to logout? [Logout] [Cancel]");
+                Enter("answer yes", "[screen] HomePage:");
+                keyboard.Lines.Add("quit");
+                Assert.Equal(0, launcher.Result);
+            }
+            finally
+            {
+                Console.SetOut(output);
+                Console.SetIn(input);
+            }
         }
     }
 }

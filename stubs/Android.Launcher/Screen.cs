@@ -1,0 +1,179 @@
+// The launcher stand-in's screen and touch (a phone's display and finger are the host's part): it
+// reads what the page on top shows, and finds the button, label, span, entry, check box or tab that
+// the user names by what they see, then acts on it as a touch would.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Acr.UserDialogs;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Android.Launcher
+{
+    public sealed partial class Device
+    {
+        /// <summary>The page on top at this moment: a popup, else the page the app shows.</summary>
+        public Page Top => Run(() => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Prism.Navigation.PageNavigationService.TopPage());
+
+        private static UserDialogsImplementation Dialogs => (UserDialogsImplementation)UserDialogs.Instance;
+
+        /// <summary>The screen as a line: the page on top, the open dialog, what the page shows, and the tabs.</summary>
+        public string Describe() => Run(() =>
+        {
+            var page = Top;
+            if (page == null)
+                return "nothing";
+            var fields = FieldNames(page);
+            var shown = Elements(page).Select(e => e switch
+            {
+                Label l when l.FormattedText != null => string.Concat(l.FormattedText.Spans.Select(s => s.GestureRecognizers.Count > 0 && !string.IsNullOrEmpty(s.Text) ? $"[{s.Text}]" : s.Text)),
+                Label l when l.GestureRecognizers.Count > 0 => $"[{l.Text}]",
+                Label l => l.Text,
+                Button b => $"[{b.Text}]",
+                InputView i => $"{fields[i]}: \"{(i is Entry { IsPassword: true } ? new string('•', i.Text?.Length ?? 0) : i.Text)}\"",
+                CheckBox c => c.IsChecked ? "[x]" : "[ ]",
+                _ => null,
+            }).Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
+            if (Platform.CurrentAlert is var alert && alert != null)
+                shown.Insert(0, $"alert {alert.Title}: {alert.Message} [{alert.Accept}] [{alert.Cancel}]");
+            if (Dialogs.Current is ShownDialog dialog)
+                shown.Insert(0, $"dialog {dialog.Title}: {dialog.Message} [{dialog.OkText}] [{dialog.CancelText}]");
+            if (Application.Current.MainPage is Shell shell && PopupNavigation.Instance.PopupStack.Count == 0 && Shell.GetTabBarIsVisible(page) && shell.CurrentItem?.Items.Count > 1)
+                shown.Add("tabs: " + string.Join(", ", shell.CurrentItem.Items.Where(t => t.IsEnabled).Select(t => t.Title)));
+            return $"{page.GetType().Name}: {string.Join(" | ", shown)}";
+        });
+
+        /// <summary>Every text the page on top shows: labels (their spans joined) and buttons.</summary>
+        public List<string> Texts() => Run(() => Elements(Top).Select(e => e switch
+        {
+            Label l => Shown(l),
+            Button b => b.Text,
+            _ => null,
+        }).Where(t => !string.IsNullOrEmpty(t)).ToList());
+
+        private static string Shown(Label label) =>
+            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+
+        /// <summary>The element and what it shows, leaving out what is hidden.</summary>
+        private static IEnumerable<Element> Elements(Element root) => root is VisualElement v && !v.IsVisible
+            ? Enumerable.Empty<Element>()
+            : new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
+
+        private InvalidOperationException NotShown(string what) =>
+            new InvalidOperationException($"{what}; the screen shows {Describe()}");
+
+        /// <summary>Presses the visible button, or taps the visible label or span, whose text is the given one
+        /// (the nth of them, counting from 0), else the tab with that title.</summary>
+        public void Tap(string text, int nth = 0) => Run(() =>
+        {
+            var views = Elements(Top).OfType<View>().ToList();
+            views = views.Where(v => !(v is Label l && l.Text == text) || views.OfType<Label>().Where(x => x.Text == text).Skip(nth).FirstOrDefault() == l).ToList();
+            if (views.OfType<Button>().Where(b => b.Text == text).Skip(nth).FirstOrDefault() is Button button)
+            {
+                Press(button);
+                return;
+            }
+            foreach (var label in views.OfType<Label>())
+            {
+                var span = label.FormattedText?.Spans.FirstOrDefault(s => s.Text == text);
+                if (label.Text != text && span == null)
+                    continue;
+                // The tap lands on the span, else on the label or the nearest view around it that listens.
+                var listener = span?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                for (Element e = label; listener == null && e is View v; e = e.Parent)
+                {
+                    listener = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    if (listener != null)
+                    {
+                        listener.SendTapped(v);
+                        return;
+                    }
+                }
+                if (listener != null)
+                {
+                    listener.SendTapped(label);
+                    return;
+                }
+            }
+            if (!TapTab(text))
+                throw NotShown($"Nothing shows \"{text}\" to tap");
+        });
+
+        /// <summary>Presses the first visible button that matches, such as an icon button without text.</summary>
+        public void Press(Func<Button, bool> which) => Run(() => Press(Elements(Top).OfType<Button>().First(which)));
+
+        private static void Press(Button button) => ((IButtonController)button).SendClicked();
+
+        /// <summary>Taps a tab of the dashboard's tab bar; a disabled tab does not react.</summary>
+        public bool TapTab(string title) => Run(() =>
+        {
+            var shell = Application.Current.MainPage as Shell;
+            var tab = shell?.CurrentItem.Items.FirstOrDefault(t => t.Title == title);
+            if (tab == null || !tab.IsEnabled)
+                return false;
+            shell.CurrentItem.CurrentItem = tab;
+            return true;
+        });
+
+        /// <summary>Holds the button with that text down for a while, then lets it go.</summary>
+        public void Hold(string text, int ms)
+        {
+            var button = Run(() => Elements(Top).OfType<Button>().FirstOrDefault(b => b.Text == text) ?? throw NotShown($"No button \"{text}\" to hold"));
+            Run(() => ((IButtonController)button).SendPressed());
+            Thread.Sleep(ms);
+            Run(() => ((IButtonController)button).SendReleased());
+        }
+
+        /// <summary>Types into the entry with that placeholder, field title or x:Name.</summary>
+        public void Type(string field, string text) => Run(() => Field(field).Text = text);
+
+        /// <summary>Types into the first entry that matches, such as one with neither name nor placeholder.</summary>
+        public void Type(Func<InputView, bool> which, string text) =>
+            Run(() => Elements(Top).OfType<InputView>().First(which).Text = text);
+
+        /// <summary>What the entry with that placeholder, field title or x:Name holds.</summary>
+        public string TextOf(string field) => Run(() => Field(field).Text);
+
+        private InputView Field(string field) => FieldNames(Top)
+            .FirstOrDefault(e => e.Key.StyleId == field || e.Value == field || e.Key.FindByName(field) == e.Key).Key
+            ?? throw NotShown($"No field \"{field}\" to type into");
+
+        /// <summary>What names each entry to the user: its placeholder, else the nearest label before it.</summary>
+        private static Dictionary<InputView, string> FieldNames(Page page)
+        {
+            var names = new Dictionary<InputView, string>();
+            string label = null;
+            foreach (var element in Elements(page))
+            {
+                if (element is Label l && !string.IsNullOrWhiteSpace(Shown(l)))
+                    label = Shown(l);
+                else if (element is InputView entry)
+                    names[entry] = entry is Entry { Placeholder: { Length: > 0 } placeholder } ? placeholder : label ?? entry.StyleId;
+            }
+            return names;
+        }
+
+        /// <summary>Ticks or clears the check box named x:Name, or the one beside the label with that text.</summary>
+        public void Check(string nameOrLabel, bool isChecked = true) => Run(() =>
+        {
+            var boxes = Elements(Top).OfType<CheckBox>();
+            var box = boxes.FirstOrDefault(b => b.FindByName(nameOrLabel) == b)
+                ?? boxes.FirstOrDefault(b => ((Layout)b.Parent).Children.OfType<Label>().Any(l => Shown(l) == nameOrLabel))
+                ?? throw NotShown($"No check box \"{nameOrLabel}\"");
+            box.IsChecked = isChecked;
+        });
+
+        /// <summary>Presses yes (accept, OK) or no (cancel) on the alert or confirm dialog on show.</summary>
+        public void Answer(bool yes) => Run(() =>
+        {
+            if (Platform.CurrentAlert != null)
+                Platform.AnswerAlert(yes);
+            else if (Dialogs.Current != null)
+                Dialogs.Answer(yes);
+            else
+                throw NotShown("No alert or dialog is open");
+        });
+    }
+}
