@@ -113,7 +113,11 @@ namespace Android.Launcher
             var tab = shell?.CurrentItem.Items.FirstOrDefault(t => t.Title == title);
             if (tab == null || !tab.IsEnabled)
                 return false;
-            shell.CurrentItem.CurrentItem = tab;
+            // As on the device, the tab on show goes back to its first page.
+            if (shell.CurrentItem.CurrentItem == tab)
+                shell.Navigation.PopToRootAsync();
+            else
+                shell.CurrentItem.CurrentItem = tab;
             return true;
         });
 
