@@ -1,12 +1,11 @@
 // The launcher stand-in's command line: it starts the app, prints the screen whenever the page on
-// top changes or a dialog opens over it and after each command, and reads what the user does on the device from standard
-// input, one command a line (see Usage).
+// top changes or a dialog opens over it and after each command, and reads what the user does on
+// the device from standard input, one command a line (see Usage).
 using System;
 using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
@@ -20,24 +19,26 @@ namespace Android.Launcher
         {
             var device = Device.Launch(Assembly.Load("SymeNix.Android"));
             // The page on top and the dialog open over it, as last printed.
-            (Page, object, object) Showing() => (device.Top, Platform.CurrentAlert, ((UserDialogsImplementation)UserDialogs.Instance).Current);
+            (Page, object, object) Showing() => (device.Top, Platform.CurrentAlert, Device.Dialogs.Current);
             var shown = Showing();
             var last = "";
             var prints = 0;
-            void Print()
+            void Print(string screen)
             {
-                last = device.Describe();
+                last = screen;
                 prints++;
-                Console.WriteLine("[screen] " + last);
+                Console.WriteLine("[screen] " + screen);
             }
-            Print();
+            Print(device.Describe());
             device.Looper.Idle += () =>
             {
-                if (!Showing().Equals(shown))
+                var showing = Showing();
+                if (!showing.Equals(shown))
                 {
-                    shown = Showing();
-                    if (device.Describe() != last)
-                        Print();
+                    shown = showing;
+                    var screen = device.Describe();
+                    if (screen != last)
+                        Print(screen);
                 }
             };
             string line;
@@ -86,12 +87,13 @@ namespace Android.Launcher
                     return 0;
                 // What the command started settles first: a page coming on top, a request behind a progress dialog.
                 Thread.Sleep(300);
-                device.WaitFor(() => !((UserDialogsImplementation)UserDialogs.Instance).IsLoading);
+                device.WaitFor(() => !Device.Dialogs.IsLoading);
                 // On the main thread, as the prints when a page comes on top: not twice the same screen.
                 device.Run(() =>
                 {
-                    if (prints == printed || device.Describe() != last)
-                        Print();
+                    var screen = device.Describe();
+                    if (prints == printed || screen != last)
+                        Print(screen);
                 });
             }
             device.Quit();

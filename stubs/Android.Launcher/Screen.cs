@@ -17,7 +17,8 @@ namespace Android.Launcher
         /// <summary>The page on top at this moment: a popup, else the page the app shows.</summary>
         public Page Top => Run(() => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Prism.Navigation.PageNavigationService.TopPage());
 
-        private static UserDialogsImplementation Dialogs => (UserDialogsImplementation)UserDialogs.Instance;
+        /// <summary>The dialogs the app shows: a confirm on show, a progress dialog loading.</summary>
+        internal static UserDialogsImplementation Dialogs => (UserDialogsImplementation)UserDialogs.Instance;
 
         /// <summary>The screen as a line: the page on top, the open dialog, what the page shows, and the tabs.</summary>
         public string Describe() => Run(() =>
@@ -28,9 +29,8 @@ namespace Android.Launcher
             var fields = FieldNames(page);
             var shown = Elements(page).Select(e => e switch
             {
-                Label l when l.FormattedText != null => string.Concat(l.FormattedText.Spans.Select(s => s.GestureRecognizers.Count > 0 && !string.IsNullOrEmpty(s.Text) ? $"[{s.Text}]" : s.Text)),
-                Label l when l.GestureRecognizers.Count > 0 => $"[{l.Text}]",
-                Label l => l.Text,
+                Label l when l.FormattedText == null && l.GestureRecognizers.Count > 0 => $"[{l.Text}]",
+                Label l => Shown(l, markTaps: true),
                 Button b => $"[{b.Text}]",
                 InputView i => $"{fields[i]}: \"{(i is Entry { IsPassword: true } ? new string('•', i.Text?.Length ?? 0) : i.Text)}\"",
                 CheckBox c => c.IsChecked ? "[x]" : "[ ]",
@@ -53,8 +53,10 @@ namespace Android.Launcher
             _ => null,
         }).Where(t => !string.IsNullOrEmpty(t)).ToList());
 
-        private static string Shown(Label label) =>
-            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+        /// <summary>The label's text, its spans joined; with markTaps, a span that takes a tap stands in [..].</summary>
+        private static string Shown(Label label, bool markTaps = false) => label.FormattedText == null
+            ? label.Text
+            : string.Concat(label.FormattedText.Spans.Select(s => markTaps && s.GestureRecognizers.Count > 0 && !string.IsNullOrEmpty(s.Text) ? $"[{s.Text}]" : s.Text));
 
         /// <summary>The element and what it shows, leaving out what is hidden.</summary>
         private static IEnumerable<Element> Elements(Element root) => root is VisualElement v && !v.IsVisible
