@@ -16,6 +16,9 @@ namespace Android.Launcher
     {
         private readonly Thread _mainThread;
 
+        /// <summary>Set once the main thread's loop has ended.</summary>
+        private readonly ManualResetEventSlim _ended = new ManualResetEventSlim();
+
         private Device(Assembly app)
         {
             var started = new ManualResetEventSlim();
@@ -24,7 +27,21 @@ namespace Android.Launcher
                 Looper.PrepareMainLooper();
                 Looper = Looper.MyLooper();
                 started.Set();
-                Looper.Loop();
+                try
+                {
+                    Looper.Loop();
+                }
+                catch (Exception ex)
+                {
+                    // As Android's handler of uncaught exceptions: the trace, then the app ends.
+                    Console.Error.WriteLine("FATAL EXCEPTION: main\n" + ex);
+                    Crash = ex;
+                    Crashed?.Invoke(ex);
+                }
+                finally
+                {
+                    _ended.Set();
+                }
             }) { Name = "main", IsBackground = true };
             _mainThread.Start();
             started.Wait();
@@ -40,6 +57,12 @@ namespace Android.Launcher
         }
 
         public Looper Looper { get; private set; }
+
+        /// <summary>The exception that nobody caught on the main thread and that ended the app; null while it runs.</summary>
+        public Exception Crash { get; private set; }
+
+        /// <summary>Raised on the main thread when an exception that nobody caught ends the app.</summary>
+        public event Action<Exception> Crashed;
 
         public Activity Activity { get; }
 
@@ -67,7 +90,9 @@ namespace Android.Launcher
                     }
                     done.Set();
                 });
-                done.Wait();
+                WaitHandle.WaitAny(new[] { done.WaitHandle, _ended.WaitHandle });
+                if (!done.IsSet)
+                    throw new InvalidOperationException("The app has stopped: " + Crash?.Message, Crash);
             }
             if (error != null)
                 throw new InvalidOperationException("The main thread failed: " + error.Message, error);

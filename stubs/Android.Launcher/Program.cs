@@ -18,6 +18,8 @@ namespace Android.Launcher
         public static int Main()
         {
             var device = Device.Launch(Assembly.Load("SymeNix.Android"));
+            // The trace is printed; as on the phone, the app is gone.
+            device.Crashed += _ => Environment.Exit(1);
             // The page on top and the dialog open over it, as last printed.
             (Page, object, object) Showing() => (device.Top, Platform.CurrentAlert, Device.Dialogs.Current);
             var shown = Showing();

@@ -34,24 +34,25 @@ namespace Android.OS
             SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(MainLooper));
         }
 
-        /// <summary>Runs the messages of the calling thread's looper until it quits.</summary>
+        /// <summary>Runs the messages of the calling thread's looper until it quits. An exception that a
+        /// message doesn't catch ends the loop and leaves it, as on Android, where it ends the app.</summary>
         public static void Loop()
         {
             var looper = _current ?? throw new InvalidOperationException("No Looper; Looper.PrepareMainLooper() wasn't called on this thread.");
-            while (looper._queue.TryTake(out var message, Timeout.Infinite))
+            try
             {
-                try
+                while (looper._queue.TryTake(out var message, Timeout.Infinite))
                 {
                     message();
+                    if (looper._queue.Count == 0)
+                        looper.Idle?.Invoke();
+                    if (looper._queue.IsAddingCompleted && looper._queue.Count == 0)
+                        break;
                 }
-                catch (Exception ex)
-                {
-                    Console.Error.WriteLine("FATAL EXCEPTION: main\n" + ex);
-                }
-                if (looper._queue.Count == 0)
-                    looper.Idle?.Invoke();
-                if (looper._queue.IsAddingCompleted && looper._queue.Count == 0)
-                    break;
+            }
+            finally
+            {
+                looper.Quit();
             }
         }
 

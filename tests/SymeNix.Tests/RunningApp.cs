@@ -79,10 +79,10 @@ namespace SymeNix.Tests
         /// <summary>The page on top at this moment: a popup, else the page the app shows.</summary>
         public Page Top => Device.Top;
 
-        /// <summary>Waits until a page of the type is on top, and gives it.</summary>
+        /// <summary>Waits until a page of the type is on top and has appeared on the screen, and gives it.</summary>
         public T Screen<T>(int timeoutMs = 15000) where T : Page
         {
-            Assert.True(Device.WaitFor(() => Top is T, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Top is T && Platform.CurrentPage == Top, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
             return (T)Top;
         }
 

@@ -86,6 +86,7 @@ namespace SymeNix.Features.Dashboard
             // Closes on either outcome, true or false; null means checkout is still pending.
             if (CheckoutCompleted.HasValue)
             {
+                this.PopupPage.PropertyChanged -= PopupPage_PropertyChanged;
                 Pop.PopupNavigation.Instance.PopAsync(true);
             }
         }
@@ -131,6 +132,7 @@ namespace SymeNix.Features.Dashboard
         {
             // The Cancel path removes the navigation hook before closing the popup.
             this.PopupPage.RemoveNavigationHook();
+            this.PopupPage.PropertyChanged -= PopupPage_PropertyChanged;
             await Pop.PopupNavigation.Instance.PopAsync(true);
         }
         #endregion
