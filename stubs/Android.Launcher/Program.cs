@@ -62,8 +62,9 @@ namespace Android.Launcher
                                 device.Tap(argument);
                             break;
                         case "type":
-                            var field = argument.Split(new[] { " = " }, 2, StringSplitOptions.None);
-                            device.Type(field[0], field.Length > 1 ? field[1] : "");
+                            // Nothing after the = clears the field.
+                            var field = Regex.Match(argument, @"^(.+?) =(?: (.*))?$");
+                            device.Type(field.Success ? field.Groups[1].Value : argument, field.Groups[2].Value);
                             break;
                         case "check": device.Check(argument); break;
                         case "hold":

@@ -67,14 +67,14 @@ namespace SymeNix.Tests
 
             app.Tap("Change", 4);
             app.Screen<EditPinNumberPage>();
-            app.Type("newPin", "12");
+            app.Type("NEW PIN", "12");
             app.Tap("Save");
             app.ExpectMessage("New PIN number must be 4 numbers.");
-            app.Type("newPin", "4321");
-            app.Type("confirmPin", "4322");
+            app.Type("NEW PIN", "4321");
+            app.Type("CONFIRM PIN", "4322");
             app.Tap("Save");
             app.ExpectMessage("Confirmation PIN does not match.");
-            app.Type("confirmPin", "4321");
+            app.Type("CONFIRM PIN", "4321");
             app.Tap("Save");
             app.Screen<EditProfileDetailsPage>();
             Assert.True(app.Device.WaitFor(() => Profile(app)["PIN"] == "4321"));
@@ -167,8 +167,8 @@ namespace SymeNix.Tests
             foreach (var link in new[] { "View Terms & Conditions", "View Privacy Policy" })
             {
                 app.Tap(link);
-                var overlay = app.Screen<WebOverlayPopupPage>();
-                Assert.EndsWith("mobileView=true", app.Device.Run(() => ((UrlWebViewSource)overlay.Descendants().OfType<WebView>().Single().Source).Url));
+                app.Screen<WebOverlayPopupPage>();
+                Assert.Matches(@"web https://\S+\?mobileView=true", app.Describe());
                 app.Device.Back();
                 app.Screen<DashboardProfilePage>();
             }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using SymeNix.Features.Dashboard;
 using SymeNix.Features.Dashboard.Tabs.Profile.ReferAFriend;
 using SymeNix.Features.Home;
@@ -59,6 +60,10 @@ namespace SymeNix.Tests
             Assert.True(app.TapTab("Offers"));
             app.Screen<DashboardOffersPage>();
             app.WaitUntilShown("You're new here!");
+            app.Tap("first-featured.jpg");
+            app.Screen<BuyOfferPopupPage>();
+            app.Tap("Cancel");
+            app.Screen<DashboardOffersPage>();
             app.WaitUntilShown("Summer glow");
             app.Tap("Summer glow");
             app.Screen<WebOverlayPopupPage>();
@@ -104,8 +109,8 @@ namespace SymeNix.Tests
             using var app = SignedIn();
             Assert.True(app.TapTab("Login"));
             var page = app.Screen<DashboardSignInPage>();
-            string Code() => app.Device.Run(() => ((ZXingBarcodeImageView)page.FindByName("qrCode")).BarcodeValue);
-            Assert.True(app.Device.WaitFor(() => Code() != null));
+            string Code() => Regex.Match(app.Describe(), "QR \"([^\"]*)\"").Groups[1].Value;
+            Assert.True(app.Device.WaitFor(() => Code() != ""));
             var (first, barcode) = app.Device.Run(() =>
             {
                 var view = (ZXingBarcodeImageView)page.FindByName("qrCode");
@@ -120,7 +125,7 @@ namespace SymeNix.Tests
             Assert.True(app.Device.WaitFor(() => Code() != first, 8000), "the code did not change");
 
             app.WaitUntilShown("****");
-            app.Press(b => b.Text == "\uF6D0");
+            app.Tap("U+F6D0");
             app.WaitUntilShown(member.GetProperty("Profile").GetProperty("PIN").GetString());
         }
 

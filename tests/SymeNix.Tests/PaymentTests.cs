@@ -46,6 +46,7 @@ namespace SymeNix.Tests
             app.Screen<PaymentOverlayPopupPage>();
             var payment = Payments(app).Last();
             Assert.Equal(30, payment.GetProperty("Amount").GetDouble());
+            Assert.Contains($"web {app.BackendUrl}checkout/{payment.GetProperty("Id").GetString()}", app.Describe());
             System.Threading.Thread.Sleep(1500);
             Assert.IsType<PaymentOverlayPopupPage>(app.Top);
             app.Post($"test/payments/{payment.GetProperty("Id").GetString()}/pay", new { });
@@ -151,7 +152,7 @@ namespace SymeNix.Tests
             Redeem();
             app.WaitUntilShown("This gift card/voucher code is not valid or has already been used.");
             app.Tap("Dismiss");
-            app.WaitUntilShown("\uF156");
+            app.WaitUntilShown("U+F156");
         }
 
         [Theory]

@@ -130,6 +130,8 @@ namespace SymeNix.Tests
                 Enter("tap Login", "[screen] LoginPage: Login | Use your email address and password | Email: \"\" | Password: \"\"");
                 Enter("type Email = sam@example.com", "Email: \"sam@example.com\"");
                 Enter("type Password = password1", "Password: \"•••••••••\"");
+                Enter("type Email =", "Email: \"\" | Password: \"•••••••••\"");
+                Enter("type Email = sam@example.com", "Email: \"sam@example.com\" | Password: \"•••••••••\"");
                 Enter("tap Sign in", "Nothing shows \"Sign in\" to tap; the screen shows LoginPage:");
                 Enter("tap Login", "[screen] DashboardHomePage:");
                 Enter("tap Account", "[screen] DashboardProfilePage:");
