@@ -59,7 +59,7 @@ namespace Android.Launcher
         public Looper Looper { get; private set; }
 
         /// <summary>The exception that nobody caught on the main thread and that ended the app; null while it runs.</summary>
-        public Exception Crash { get; private set; }
+        private Exception Crash { get; set; }
 
         /// <summary>Raised on the main thread when an exception that nobody caught ends the app.</summary>
         public event Action<Exception> Crashed;

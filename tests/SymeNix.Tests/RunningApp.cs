@@ -82,7 +82,7 @@ namespace SymeNix.Tests
         /// <summary>Waits until a page of the type is on top and has appeared on the screen, and gives it.</summary>
         public T Screen<T>(int timeoutMs = 15000) where T : Page
         {
-            Assert.True(Device.WaitFor(() => Top is T && Platform.CurrentPage == Top, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
+            Assert.True(Device.WaitFor(() => Top is T page && Platform.CurrentPage == page, timeoutMs), $"{typeof(T).Name} did not come on top; the screen shows {Describe()}.");
             return (T)Top;
         }
 
