@@ -112,15 +112,18 @@ namespace SymeNix.Tests
             using var app = new RunningApp();
             app.CreateMember("sam@example.com", "password1", "07700900200");
             var screen = new StringWriter();
+            // The synchronized writer locks itself for each write; the test reads what is printed under the same lock.
+            var console = TextWriter.Synchronized(screen);
+            string Printed() { lock (console) return screen.ToString(); }
             var keyboard = new Keyboard();
             var (output, input) = (Console.Out, Console.In);
-            Console.SetOut(TextWriter.Synchronized(screen));
+            Console.SetOut(console);
             Console.SetIn(keyboard);
             try
             {
                 var launcher = Task.Run(Android.Launcher.Program.Main);
                 void Expect(string shown) =>
-                    Assert.True(SpinWait.SpinUntil(() => screen.ToString().Contains(shown), 15000), screen.ToString());
+                    Assert.True(SpinWait.SpinUntil(() => Printed().Contains(shown), 15000), Printed());
                 void Enter(string line, string shown)
                 {
                     keyboard.Lines.Add(line);
