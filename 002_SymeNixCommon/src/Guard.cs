@@ -36,7 +36,7 @@ namespace SymeNix.Common
 
 		public static void AgainstArrayNullOrEmpty(byte[] value, string paramName)
 		{
-			if (value != null && value.Length == 0)
+			if (value == null || value.Length == 0)
 			{
 				throw new ArgumentNullException(paramName);
 			}

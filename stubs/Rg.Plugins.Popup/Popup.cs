@@ -48,6 +48,9 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        /// <summary>Back closes a popup unless the popup says otherwise.</summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 
@@ -131,7 +134,7 @@ namespace Rg.Plugins.Popup
         {
         }
 
-        /// <summary>Offers Back to the top popup; true when there is one, which the caller then closes.</summary>
+        /// <summary>Offers Back to the top popup and, unless it keeps itself open, closes it; true when there is one.</summary>
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
             var top = PopupNavigation.Instance.PopupStack.LastOrDefault();
@@ -140,7 +143,8 @@ namespace Rg.Plugins.Popup
                 backPressedHandler?.Invoke();
                 return false;
             }
-            top.SendBackButtonPressed();
+            if (!top.SendBackButtonPressed())
+                Device.BeginInvokeOnMainThread(() => PopupNavigation.Instance.PopAsync());
             return true;
         }
     }

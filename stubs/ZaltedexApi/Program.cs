@@ -43,7 +43,7 @@ public static class ZaltedexServer
 
     private static object Ok(object result = null) => new { IsSuccess = true, ErrorMessage = (string)null, Result = result };
 
-    private static object Fail(string message, object result = null) => new { IsSuccess = false, ErrorMessage = message, Result = result };
+    private static object Fail(string message) => new { IsSuccess = false, ErrorMessage = message };
 
     private const string SignInFirst = "You must be signed in to do this.";
 
@@ -357,12 +357,12 @@ public static class ZaltedexServer
         {
             var member = Caller(c, store);
             if (member == null)
-                return Fail(SignInFirst, new { StripeCheckoutUrl = "" });
+                return Fail(SignInFirst);
             if (store.Price(p.OfferId, p.TopUpCreditAmount) is not double price)
-                return Fail("There is nothing in the basket.", new { StripeCheckoutUrl = "" });
+                return Fail("There is nothing in the basket.");
             var voucher = string.IsNullOrEmpty(p.VoucherCode) ? 0 : store.VoucherAmount(p.VoucherCode);
             if (voucher == null)
-                return Fail("This gift card/voucher code is not valid or has already been used.", new { StripeCheckoutUrl = "" });
+                return Fail("This gift card/voucher code is not valid or has already been used.");
             var amount = Math.Max(0, price - voucher.Value);
             if (amount == 0)
                 return Ok(new { StripeCheckoutUrl = (string)null });

@@ -41,6 +41,10 @@ namespace SymeNix.Tests
             app.Screen<PaymentOverlayPopupPage>();
             app.Tap("Cancel");
             app.Screen<CheckOutPage>();
+            app.Tap("Buy");
+            app.Screen<PaymentOverlayPopupPage>();
+            app.Device.Back();
+            app.Screen<CheckOutPage>();
 
             app.Tap("Buy");
             app.Screen<PaymentOverlayPopupPage>();
@@ -71,6 +75,15 @@ namespace SymeNix.Tests
             app.Tap("Redeem");
             app.WaitUntilShown("This gift card/voucher code is not valid");
             app.Tap("Dismiss");
+            app.Post("test/vouchers", new { Code = "PART1", Amount = 10 });
+            app.Type(VoucherEntry, "PART1");
+            app.Tap("Redeem");
+            app.WaitUntilShown("Order Total: £20.00");
+            // Used up elsewhere before Buy: the session is refused and the server says why.
+            app.AsMember("sam@example.com", "password1").Post("api/Ecommerce/VoucherOnlyPayment", new { TopUpCreditAmount = 10, VoucherCode = "PART1" });
+            app.Tap("Buy");
+            app.ExpectMessage("not valid or has already been used");
+            app.Tap("Remove");
             app.Type(VoucherEntry, "GIFT5");
             app.Tap("Redeem");
             app.WaitUntilShown("Order Total: £0.00");
@@ -84,7 +97,7 @@ namespace SymeNix.Tests
             app.WaitUntilShown("Your voucher has been redeemed");
             app.Tap("Awesome!");
             app.Screen<DashboardHomePage>();
-            app.WaitUntilShown("60 minutes · 0 credits");
+            app.WaitUntilShown("60 minutes · 10 credits");
             Assert.Empty(Payments(app));
         }
 

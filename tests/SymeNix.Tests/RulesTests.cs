@@ -21,13 +21,18 @@ namespace SymeNix.Tests
         }
 
         [Fact]
-        public void ApiBaseUrlIsTheSettingElseTheLiveValue()
+        public void ApiBaseUrlIsTheSettingElseTheBuildsOwnValue()
         {
             var setting = Environment.GetEnvironmentVariable("SYMENIX_API_BASE_URL");
             try
             {
                 Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", null);
+#if DEBUG
+                Assert.Equal("http://10.0.2.2:21487/", ZaltedexConfig.ApiBaseUrl);
+                Assert.Equal("<stripe-publishable-key-test>", ZaltedexConfig.StripePublishableKey);
+#else
                 Assert.Equal("https://mobile-api-live.example/", ZaltedexConfig.ApiBaseUrl);
+#endif
                 Environment.SetEnvironmentVariable("SYMENIX_API_BASE_URL", "http://127.0.0.1:5000/");
                 Assert.Equal("http://127.0.0.1:5000/", ZaltedexConfig.ApiBaseUrl);
             }
@@ -43,7 +48,7 @@ namespace SymeNix.Tests
             Assert.Throws<ArgumentNullException>(() => Guard.AgainstEmptyString(" ", "v"));
             Assert.Throws<ArgumentException>(() => Guard.AgainstStringLength("12345", 4, "v"));
             Guard.AgainstStringLength("1234", 4, "v");
-            Guard.AgainstArrayNullOrEmpty(null, "v");
+            Assert.Throws<ArgumentNullException>(() => Guard.AgainstArrayNullOrEmpty(null, "v"));
             Assert.Throws<ArgumentNullException>(() => Guard.AgainstArrayNullOrEmpty(new byte[0], "v"));
         }
     }

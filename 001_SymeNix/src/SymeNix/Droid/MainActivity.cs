@@ -89,11 +89,10 @@ namespace SymeNix.Droid
 
         public override async void OnBackPressed()
         {
-            // With a popup open, back closes the top popup without animation instead of leaving
-            // the page.
+            // With a popup open, back goes to the top popup, which the library closes instead of
+            // leaving the page.
             if (Popup.SendBackPressed(null))
             {
-                await PopupNavigation.Instance.PopAsync(false);
             }
             else
             {

@@ -62,14 +62,20 @@ namespace SymeNix.Common.Config
             T defaultValue = default(T);
             T valueToReturn = defaultValue;
 
-            // Only the Live value is ever read here; the Debug and QA values are never chosen by
-            // build or environment.
+            // The build chooses: a Debug build reads the Debug value, a QA build the QA value, any
+            // other the Live value.
+#if DEBUG
+            valueToReturn = configValues.Debug;
+#elif QA
+            valueToReturn = configValues.QA;
+#else
             if (configValues.Live != null)
             {
                 valueToReturn = configValues.Live;
             }
+#endif
 
-            // A missing or default Live value falls back to Debug, so a null Live string returns
+            // A missing or default value falls back to Debug, so a null QA or Live string returns
             // the Debug one.
             if (valueToReturn == null || valueToReturn.Equals(defaultValue))
             {

@@ -93,8 +93,8 @@ namespace SymeNix.Features.Dashboard
 
             _basket = ecommerceService.Basket;
 
-            // An offer checkout takes the offer's value, otherwise the top-up amount; either may
-            // be null, and OnAppearing reads it without a check.
+            // An offer checkout takes the offer's value, otherwise the top-up amount; an offer may
+            // come without a value, which OnAppearing shows as 0.
             _amount = _basket.IsOfferCheckOut ? _basket.SelectedOffer.Value : _basket.TopUpAmount;
 
             // With no selected offer, as in a plain top-up, the unit falls back to "Credits".
@@ -110,7 +110,7 @@ namespace SymeNix.Features.Dashboard
             // after the account has been updated.
             await Task.Delay(500);
             // Any fractional part of the amount is truncated by the cast, so 12.9 shows as 12.
-            Amount = (int)_amount.Value;
+            Amount = (int)_amount.GetValueOrDefault();
         }
 
         public AnalyticsDelegateCommand DismissCommand { get; }

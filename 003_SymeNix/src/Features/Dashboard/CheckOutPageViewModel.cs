@@ -258,7 +258,7 @@ namespace SymeNix.Features.Dashboard {
                     // successful response without a URL falls through to the voucher-only branch
                     // below. Any other response shows the server's error message.
                     if (response != null && response.IsSuccess == true &&
-                        !String.IsNullOrEmpty(response.Result.StripeCheckoutUrl)) {
+                        !String.IsNullOrEmpty(response.Result?.StripeCheckoutUrl)) {
                         progressDialog.Hide();
                         PaymentOverlayPopupPage popupPaymentWebpage =
                             new PaymentOverlayPopupPage(PopupPage,
@@ -278,7 +278,7 @@ namespace SymeNix.Features.Dashboard {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(
                             popupPaymentWebpage);
                     }
-                    else if (response.Result.StripeCheckoutUrl == null) {
+                    else if (response?.IsSuccess == true && response.Result?.StripeCheckoutUrl == null) {
                         progressDialog.Hide();
 
                         await PayWithVoucherOnlyAsync(EcommerceService, UserInteractionService);

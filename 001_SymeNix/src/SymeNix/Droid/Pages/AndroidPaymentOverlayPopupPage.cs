@@ -51,7 +51,7 @@ namespace SymeNix.Droid.Pages
                     return;
 
                 var builder = new CustomTabsIntent.Builder();
-                builder.SetToolbarColor(new Android.Graphics.Color((byte)(Common.Constants.CustomColors.Zaltedex.R * 255), (byte)(Common.Constants.CustomColors.Zaltedex.G * 255), (byte)(Common.Constants.CustomColors.Zaltedex.B * 255), (byte)(0)).ToArgb());
+                builder.SetToolbarColor(new Android.Graphics.Color((byte)(Common.Constants.CustomColors.Zaltedex.R * 255), (byte)(Common.Constants.CustomColors.Zaltedex.G * 255), (byte)(Common.Constants.CustomColors.Zaltedex.B * 255), (byte)(255)).ToArgb());
                 builder.EnableUrlBarHiding();
 
                 var customTabsIntent = builder.Build();
@@ -67,6 +67,11 @@ namespace SymeNix.Droid.Pages
             }
             else
             {
+                // A checkout left before success or cancel (by Back) still hooks its browser and its popup's
+                // listeners: both are let go before this one starts.
+                if (this.Browser != null)
+                    this.RemoveNavigationHook();
+                this.PropertyChanged = null;
                 this.Browser = browser;
                 Browser.Navigating += Web_Navigating;
                 Browser.Source = url;
