@@ -40,8 +40,13 @@ namespace SymeNix.Tests
             app.Tap("Continue");
             System.Threading.Thread.Sleep(300);
             Assert.IsType<VerifyAgeTakeVideoPage>(app.Top);
-            app.Hold("Hold to record", 1500);
+            // Held past the countdown, which ends that recording; the next one lasts as long as it is held.
+            app.Hold("Hold to record", 6000);
             app.WaitUntilShown("Record again (optional)", 5000);
+            var holding = System.Threading.Tasks.Task.Run(() => app.Hold("Record again (optional)", 2500));
+            System.Threading.Thread.Sleep(1800);
+            Assert.Contains(app.Texts(), text => text.Length == 1 && char.IsDigit(text[0]));
+            holding.Wait();
             app.Tap("Continue");
             app.Screen<VerifyAgeTakeDocumentPhotoPage>();
             app.Tap("Which ID can I use?");
@@ -136,13 +141,14 @@ namespace SymeNix.Tests
         [InlineData(MobileVerificationStatus.Rejected, MobileAppRequest.NoAction, false, "Age verification failed")]
         [InlineData(MobileVerificationStatus.Approved, MobileAppRequest.NoAction, false, "Account verified, ready to use")]
         [InlineData(MobileVerificationStatus.Approved, MobileAppRequest.RequestUpdateAccountPhoto, false, "Age verification: action needed")]
+        [InlineData(MobileVerificationStatus.Approved, MobileAppRequest.RequestUpdateId, false, "Age verification: action needed")]
         [InlineData(MobileVerificationStatus.UploadSubmitted, MobileAppRequest.NoAction, true, "")]
         public void BannerFollowsTheVerificationState(MobileVerificationStatus status, MobileAppRequest request, bool guest, string text)
         {
             var profile = new ProfileViewModel { VerificationStatus = status, AppRequest = request, IsGuest = guest };
             Assert.Equal(text, profile.AgeVerificationNotificationText);
             Assert.Equal(status == MobileVerificationStatus.Required, profile.IsVerificationRequired);
-            Assert.Equal(status == MobileVerificationStatus.Rejected, profile.ShowAttemptRejectedOrActionNeeded);
+            Assert.Equal(status == MobileVerificationStatus.Rejected || request == MobileAppRequest.RequestUpdateId, profile.ShowAttemptRejectedOrActionNeeded);
             Assert.Equal(status == MobileVerificationStatus.Approved && request == MobileAppRequest.NoAction, profile.ShowAgeVerificationApprovedNotification);
             Assert.Equal(request == MobileAppRequest.RequestUpdateAccountPhoto, profile.ShowRequestUpdateProfilePictureNotification);
         }

@@ -85,19 +85,19 @@ namespace SymeNix.Behaviours
                 return;
             }
 
-            string entryWithoutSeparator = entry.Text.Replace(this.Separator, string.Empty);
+            string entryWithoutSeparator = string.IsNullOrEmpty(this.Separator) ? entry.Text : entry.Text.Replace(this.Separator, string.Empty);
 
             // Disallow adding more characters when already reached max length
             if (this.MaxLength != 0 && entryWithoutSeparator.Length > this.MaxLength)
             {
-                // Trims as many trailing characters as Separator has. Each pass re-raises the
-                // event until the text is within MaxLength.
-                entry.Text = this.RemoveSeparator(entry.Text);
+                // Trims the last character. Each pass re-raises the event until the text is within
+                // MaxLength.
+                entry.Text = entry.Text.Remove(entry.Text.Length - 1);
                 return;
             }
 
             // Add separator
-            if (this.ChunkLength != 0 && entryWithoutSeparator.Length != 0 && entryWithoutSeparator.Length != this.MaxLength && entryWithoutSeparator.Length % this.ChunkLength == 0 && !entry.Text.EndsWith(this.Separator))
+            if (this.ChunkLength != 0 && entryWithoutSeparator.Length != 0 && entryWithoutSeparator.Length != this.MaxLength && entryWithoutSeparator.Length % this.ChunkLength == 0 && !entry.Text.EndsWith(this.Separator ?? string.Empty))
             {
                 // When shrinking, backspacing "abcd-" to "abcd" trims it to "abc" instead of
                 // adding "-" back.

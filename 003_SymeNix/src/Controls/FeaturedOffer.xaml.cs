@@ -14,7 +14,8 @@ namespace SymeNix.Controls
 
         void CachedImage_Success(object sender, FFImageLoading.Forms.CachedImageEvents.SuccessEventArgs e)
         {
-            // Width is -1 before layout; no size is set until then.
+            // Width is -1 before layout; the size is then set once layout has given the view its
+            // width.
             if (Width != -1)
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -24,9 +25,19 @@ namespace SymeNix.Controls
                     // Padding 5 on a 310-wide view leaves a 300-wide image; the frame stays hidden
                     // until sized.
                     Image.WidthRequest = Width - (GreenFrame.Padding.Left + GreenFrame.Padding.Right);
-                    Image.HeightRequest = Width / ratio - (GreenFrame.Padding.Top + GreenFrame.Padding.Bottom);
+                    Image.HeightRequest = Image.WidthRequest / ratio;
                     GreenFrame.IsVisible = true;
                 });
+            }
+            else
+            {
+                SizeChanged += SizeOnceLaidOut;
+            }
+
+            void SizeOnceLaidOut(object laidOut, System.EventArgs args)
+            {
+                SizeChanged -= SizeOnceLaidOut;
+                CachedImage_Success(sender, e);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace SymeNix.Controls
     {
         #region Variables
         public static readonly BindableProperty IconProperty =
-                   BindableProperty.Create(nameof(Icon), typeof(string), typeof(IconWithText), string.Empty, BindingMode.TwoWay, null, IconChanged);
+                   BindableProperty.Create(nameof(Icon), typeof(string), typeof(MenuItem), string.Empty, BindingMode.TwoWay, null, IconChanged);
 
         public static readonly BindableProperty TextProperty =
                     BindableProperty.Create(nameof(Text), typeof(string), typeof(MenuItem), string.Empty, BindingMode.TwoWay, null, TextChanged);

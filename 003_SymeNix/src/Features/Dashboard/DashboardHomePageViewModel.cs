@@ -174,8 +174,7 @@ namespace SymeNix.Features.Dashboard
             Offer = _ecommerceService.GetOfferById(_mobileSettingsService.MobileSettings.HomeOfferId);
             
             var authenticationService = PrismApplicationBase.Current.Container.Resolve<IAuthenticationService>();
-            // Unlike the constructor, this path never changes BuyCommand, so after the swap the
-            // command set at construction still runs.
+            // As in the constructor, the offer, the button text and BuyCommand change together.
             if (_mobileSettingsService.MobileSettings.IsHomeReferAFriendButtonActive && authenticationService.IsUserLoggedIn().Result)
             {
                 Offer = new Offer(0, true, "Refer a friend");

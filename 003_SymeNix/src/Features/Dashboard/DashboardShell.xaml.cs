@@ -110,7 +110,7 @@ namespace SymeNix.Features.Dashboard
             base.OnBindingContextChanged();
             // The null-conditional guards the call made from InitializeComponent or base
             // construction, before _viewModel is assigned.
-            await _viewModel?.UpdateProfile();
+            await (_viewModel?.UpdateProfile() ?? Task.CompletedTask);
         }
 
         protected override async void OnNavigating(ShellNavigatingEventArgs args)

@@ -19,6 +19,7 @@ namespace SymeNix.Features.Dashboard
     {
         private QRCodeModel _qrCodeModel;
         private Timer _timer;
+        private bool _isShown;
         private readonly ISecureSettingsService _secureSettingsService;
         private DashboardShellViewModel _dashboard;
         public DashboardShellViewModel Dashboard
@@ -76,6 +77,7 @@ namespace SymeNix.Features.Dashboard
 
         public async void PageAppearing()
         {
+            _isShown = true;
             HidePIN = true;
             PIN = _maskedPIN;
 
@@ -102,6 +104,9 @@ namespace SymeNix.Features.Dashboard
                     DeviceId = deviceIdFull.Substring(deviceIdFull.Length - 6, 6),
                 };
             }
+
+            // A page left while the account values were read starts no timer.
+            if (!_isShown) return;
 
             // Due time 0 fires the first code at once. Appearing again without disappearing would
             // replace _timer without disposing the earlier one.
@@ -142,6 +147,7 @@ namespace SymeNix.Features.Dashboard
         /// </summary>
         public void PageDisappearing()
         {
+            _isShown = false;
             HidePIN = true;
             EndTimer();
         }

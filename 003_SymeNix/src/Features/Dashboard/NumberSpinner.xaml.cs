@@ -77,6 +77,10 @@ namespace SymeNix.Features.Dashboard
                 Digits[2].TargetDigit = int.Parse(amountString[2].ToString());
                 Digits[2].Digit.IsVisible = true;
             }
+            else
+            {
+                Digits[2].Digit.IsVisible = false;
+            }
 
             // In Single mode every shown digit is made equal to its target. Each digit then takes
             // the equal branch in AnimateDigit and rolls exactly once, whatever the size of the
@@ -127,10 +131,13 @@ namespace SymeNix.Features.Dashboard
             } // If the digits are different (10>19), work out how many times it should go up to hit the new target digit
             else
             {
-                // Count the single steps between the shown and target digit. For example, shown 2
-                // and target 7 gives 5 rolls, and a 150 ms duration then gives (150 / 5) / 2 = 15
-                // ms for each half of a roll.
-                numRolls = Math.Abs(spinnerDigit.DisplayedDigit - spinnerDigit.TargetDigit);
+                // Count the single steps from the shown to the target digit in the roll's
+                // direction, wrapping between 9 and 0. For example, shown 2 and target 7 gives 5
+                // rolls up, and a 150 ms duration then gives (150 / 5) / 2 = 15 ms for each half
+                // of a roll; shown 9 and target 0 gives 1 roll up.
+                numRolls = direction == TopUp.DigitRollDirection.Up
+                    ? (spinnerDigit.TargetDigit - spinnerDigit.DisplayedDigit + 10) % 10
+                    : (spinnerDigit.DisplayedDigit - spinnerDigit.TargetDigit + 10) % 10;
             }
 
             // Work out how long each animate step should be for the animation duration provided.
@@ -147,8 +154,8 @@ namespace SymeNix.Features.Dashboard
             {
                 // Set the next digit before the animation fires to check the direction and use the correct int calc
                 nextDigit = direction == TopUp.DigitRollDirection.Up
-                    ? nextDigit + 1
-                    : nextDigit - 1;
+                    ? (nextDigit + 1) % 10
+                    : (nextDigit + 9) % 10;
 
 
                 // Rolling up leaves through the top (negative Y) and comes back in from below.
@@ -172,6 +179,8 @@ namespace SymeNix.Features.Dashboard
                 await spinnerDigit.Digit.TranslateTo(x, 0, stepDuration,
                     i == numRolls - 1 ? Easing.SinOut : Easing.Linear);
             }
+
+            spinnerDigit.DisplayedDigit = nextDigit;
         }
 
         private void CentreDigit(TopUp.NumberSpinnerDigit spinnerDigit)

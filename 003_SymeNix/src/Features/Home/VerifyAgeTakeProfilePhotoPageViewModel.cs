@@ -115,12 +115,11 @@ namespace SymeNix.Features.Home
                     _camera.RaiseCaptureStarted();
                 }
 
-                // This is not reached when an exception is thrown, so the flag then stays set and
-                // later calls return at once.
                 _isRequestingPermissions = false;
             }
             catch (Exception exception)
             {
+                _isRequestingPermissions = false;
                 await UserInteractionService.ShowErrorMessagePopupAndLogExceptionAsync(exception);
             }
         }

@@ -89,6 +89,8 @@ namespace SymeNix.Features.Home
         private async void StartRecording()
         {
             FinishedRecording = false;
+            // A stop left from a release after the countdown had ended belongs to no recording.
+            _stopRecordingRequested = false;
 
             _camera.Shutter();
 

@@ -160,8 +160,9 @@ namespace SymeNix.Features.Login
                 UserEmailAddress = UserEmailAddress?.Trim();
                 if (await FormIsValid())
                 {
-                    // The progress dialog is disposed when the awaited Task.Run completes, which
-                    // can be before the main-thread callback has navigated or shown an error.
+                    // The progress dialog is disposed when the awaited Task.Run completes, after the
+                    // main-thread callback has navigated or shown an error; what the callback
+                    // throws reaches the catch below.
                     using (UserInteractionService.ShowProgressDialog("Logging in"))
                     {
                         await Task.Run(async () =>
@@ -171,7 +172,7 @@ namespace SymeNix.Features.Login
                              // The login call runs on a worker thread through Task.Run, so
                              // navigation and popups must be marshalled back to the main thread
                              // before touching the UI.
-                             Device.BeginInvokeOnMainThread(async () =>
+                             await Device.InvokeOnMainThreadAsync(async () =>
                              {
                                  // Only a successful response with a verified e-mail goes to the
                                  // dashboard; a successful sign-in with an unverified e-mail falls

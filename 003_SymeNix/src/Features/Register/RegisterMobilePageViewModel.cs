@@ -75,12 +75,12 @@ namespace SymeNix.Features.Register
                     {
                         // The send runs on a worker thread, and the result is handled back on the
                         // main thread because setting the mobile number and navigating touch the
-                        // UI; the progress dialog closes when this task finishes, which can come
-                        // before the navigation starts.
+                        // UI; the progress dialog closes when this task finishes, after the
+                        // navigation, and what the callback throws reaches the catch below.
                         await Task.Run(async () =>
                         {
                             var sendVerificationCodeResult = await _registrationService.SendVerificationCode(_phoneNumber, true);
-                            Device.BeginInvokeOnMainThread(async () =>
+                            await Device.InvokeOnMainThreadAsync(async () =>
                             {
                                 // Comparing with true treats a null VerificationSent the same as
                                 // false, and in both cases the screen stays put with no message.

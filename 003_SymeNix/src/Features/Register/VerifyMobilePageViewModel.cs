@@ -155,8 +155,8 @@ namespace SymeNix.Features.Register
 
         if (await FormIsValid())
         {
-          // The progress dialog is disposed when Task.Run completes, which can be before the
-          // queued main-thread work (navigation or error popup) has run.
+          // The progress dialog is disposed when Task.Run completes, after the main-thread work
+          // (navigation or error popup) has run; what that work throws reaches the catch below.
           using (UserInteractionService.ShowProgressDialog("Confirming verification code"))
           {
             await Task.Run(
@@ -166,7 +166,7 @@ namespace SymeNix.Features.Register
                     // The registration details and navigation are touched from here, so they are
                     // marshalled back to the main thread; the server call above runs on a pool
                     // thread.
-                    Device.BeginInvokeOnMainThread(
+                    await Device.InvokeOnMainThreadAsync(
                             async () =>
                             {
                               // Comparing with true treats a null IsSuccess as failure, so the

@@ -24,7 +24,10 @@ namespace SymeNix.Features.UpdateProfilePicture
             // Subscribing here covers every capture, so the live camera is hidden and the captured
             // image shown in its place.
             Camera.MediaCaptured += UpdateCameraPreview;
-            _viewModel.ResetCameraPreview += ResetCameraPreview;
+            if (_viewModel != null)
+            {
+                _viewModel.ResetCameraPreview += ResetCameraPreview;
+            }
         }
 
         protected override void OnBindingContextChanged()
@@ -53,7 +56,7 @@ namespace SymeNix.Features.UpdateProfilePicture
         protected async override void OnAppearing()
         {
             base.OnAppearing();
-            await _viewModel?.RequestCameraPermission();
+            await (_viewModel?.RequestCameraPermission() ?? System.Threading.Tasks.Task.CompletedTask);
         }
 
         protected override void OnDisappearing()

@@ -80,9 +80,9 @@ namespace SymeNix.Features.UpdateProfilePicture
 
             Title = "Profile Photo";
             ClickedCommand = new AnalyticsDelegateCommand(Clicked);
-            // Continue stays disabled until a shot is taken; the predicate is only re-read when
-            // the command's can-execute state is re-evaluated.
-            ContinueCommand = new AnalyticsDelegateCommand(Continue, () => PictureTaken);
+            // Continue does nothing until a shot is taken and has arrived; the predicate is
+            // re-read on each click.
+            ContinueCommand = new AnalyticsDelegateCommand(Continue, () => PictureTaken && UpdatedProfilePic != null);
 
         }
 
@@ -134,8 +134,8 @@ namespace SymeNix.Features.UpdateProfilePicture
             {
                 _camera.Shutter();
 
-                // Set right after Shutter, before MediaCaptured fires, so Continue can enable
-                // while UpdatedProfilePic is still null or the previous shot.
+                // Set right after Shutter, before MediaCaptured fires; Continue also waits for
+                // UpdatedProfilePic, which a retake clears.
                 PictureTaken = true;
                 TakePhotoText = "Retake Photo";
             }
@@ -143,6 +143,7 @@ namespace SymeNix.Features.UpdateProfilePicture
             {
                 _camera.RaiseCaptureStarted();
                 
+                UpdatedProfilePic = null;
                 PictureTaken = false;
                 TakePhotoText = "Take Photo";
                 // Invoke without a null check throws if the page has not subscribed to
@@ -174,12 +175,11 @@ namespace SymeNix.Features.UpdateProfilePicture
                 else _camera.RaiseCaptureStarted();
 
 
-                // Reset only on the normal path; if anything above throws, the flag stays true and
-                // later calls return at once.
                 _isRequestingPermissions = false;
             }
             catch (Exception ex)
             {
+                _isRequestingPermissions = false;
                 await UserInteractionService.ShowErrorMessagePopupAndLogExceptionAsync(ex);
 
             }

@@ -63,16 +63,15 @@ namespace SymeNix.Services.Account
             !IsGuest
             && AppRequest.Equals(MobileAppRequest.RequestUpdateAccountPhoto);
         /// <summary>
-        /// For an approved member this shows only when all three requests are set at once. Any
-        /// subset of them leaves it false.
+        /// For an approved member this shows for any request but the profile picture alone, which
+        /// has its own notice.
         /// </summary>
         public bool ShowAttemptRejectedOrActionNeeded =>
             !IsGuest
             && (VerificationStatus == MobileVerificationStatus.Rejected
                 || (VerificationStatus == MobileVerificationStatus.Approved
-                    && AppRequest.HasFlag(MobileAppRequest.RequestUpdateId)
-                    && AppRequest.HasFlag(MobileAppRequest.RequestUpdateAccountPhoto)
-                    && AppRequest.HasFlag(MobileAppRequest.WritePhysicalNumberOnIdCard)));
+                    && !AppRequest.Equals(MobileAppRequest.NoAction)
+                    && !AppRequest.Equals(MobileAppRequest.RequestUpdateAccountPhoto)));
         public string AgeVerificationNotificationText
         {
             get

@@ -84,7 +84,7 @@ namespace SymeNix.Features.Register.Services
             payload.Video = _ageVerificationService.AgeVerificationAttempt?.VideoPath?.GetBytesFromFile();
 
             // A verified date of birth is sent as AgeVerificationSkipped = true.
-            if (RegistrationDetails.IsDateOfBirthVerified)
+            if (registrationDetails.IsDateOfBirthVerified)
             {
                 payload.AgeVerificationSkipped = true;
             }

@@ -24,8 +24,7 @@ namespace SymeNix.Services.Authentication.DelegatingHandlers
             var apiKey = await _keyService.GetApiKey();
             request.Headers.Add(_headerName, apiKey.Key);
 
-            // Blocks on the inner call inside an async method instead of awaiting it.
-            return base.SendAsync(request, cancellationToken).Result;
+            return await base.SendAsync(request, cancellationToken);
         }
     }
 }

@@ -86,24 +86,24 @@ namespace SymeNix.Features.Dashboard.Tabs.Profile.EditProfileDetails.EditMobileN
 
         public async void SendVerificationCode()
         {
-            // FormIsValid runs Validate, which has already copied and stripped NewPhoneNumber;
-            // only a non-blank number gets past this check.
+            // FormIsValid runs Validate; only a non-blank number gets past this check.
             if (await FormIsValid())
             {
-                _phoneNumber = NewPhoneNumber;
+                var phoneNumber = NewPhoneNumber;
                 // Spaces are removed, so "07 123 456" is sent as "07123456".
-                _phoneNumber = _phoneNumber.Replace(" ", "");
+                phoneNumber = phoneNumber.Replace(" ", "");
 
                 await ExecuteBackgroundWithCatchAsync(async () =>
                 {
                     using (UserInteractionService.ShowProgressDialog("Sending verification code"))
                     {
-                        var response = await _registrationService.SendVerificationCode(_phoneNumber, false);
+                        var response = await _registrationService.SendVerificationCode(phoneNumber, false);
 
-                        // When VerificationSent is not true, no message is set and the code entry
-                        // stays hidden; no error is shown here.
+                        // When VerificationSent is not true, no message is set and the number the
+                        // last code went to stays; the registration service shows the reason.
                         if (response.Result.VerificationSent == true)
                         {
+                            _phoneNumber = phoneNumber;
                             VerificationSentMessage = "Verification Code Sent to " + _phoneNumber;
                         }
                     }
@@ -151,12 +151,12 @@ namespace SymeNix.Features.Dashboard.Tabs.Profile.EditProfileDetails.EditMobileN
 
         protected override void Validate(List<string> errors)
         {
-            _phoneNumber = NewPhoneNumber;
+            var phoneNumber = NewPhoneNumber;
             // The null-conditional lets a never-typed number reach the required-field check
             // instead of throwing.
-            _phoneNumber = _phoneNumber?.Replace(" ", "");
+            phoneNumber = phoneNumber?.Replace(" ", "");
 
-            if (string.IsNullOrWhiteSpace(_phoneNumber))
+            if (string.IsNullOrWhiteSpace(phoneNumber))
             {
                 errors.Add("New Phone Number is Required");
             }
