@@ -67,8 +67,8 @@ namespace SymeNix.Droid.Pages
             }
             else
             {
-                // A checkout left before success or cancel (by Back) still hooks its browser and its popup's
-                // listeners: both are let go before this one starts.
+                // A checkout left before success or cancel (by Back) still hooks its browser and
+                // its popup's listeners: both are let go before this one starts.
                 if (this.Browser != null)
                     this.RemoveNavigationHook();
                 this.PropertyChanged = null;
