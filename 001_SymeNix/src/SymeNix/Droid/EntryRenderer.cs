@@ -13,7 +13,7 @@ namespace SymeNix.Droid
 {
     public class EntryRenderer : Xamarin.Forms.Platform.Android.EntryRenderer
     {
-        private bool _inititialized;
+        private bool _initialized;
 
         private readonly Context _context;
 
@@ -30,7 +30,7 @@ namespace SymeNix.Droid
 
             // Only entries with StyleId "DateOfBirth" are changed; the flag keeps the focus
             // handler from being attached twice by one renderer.
-            if (Control != null && !_inititialized && e.NewElement.StyleId == "DateOfBirth")
+            if (Control != null && !_initialized && e.NewElement.StyleId == "DateOfBirth")
             {
                 // Saved once at first attach and restored whenever focus is lost.
                 _originalPlaceHolder = e.NewElement.Placeholder;
@@ -55,7 +55,7 @@ namespace SymeNix.Droid
                     }
                 };
 
-                _inititialized = true;
+                _initialized = true;
             }
         }
     }

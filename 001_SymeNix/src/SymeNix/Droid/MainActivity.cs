@@ -54,7 +54,7 @@ namespace SymeNix.Droid
     {
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            #region [- Shadow in Android -]
+            #region [- Tab bar and toolbar layouts -]
             // Both layouts must be set before base.OnCreate, which reads them when building the
             // tab bar and toolbar.
             TabLayoutResource = Resource.Layout.Tabbar;
@@ -63,7 +63,7 @@ namespace SymeNix.Droid
             
             base.OnCreate(savedInstanceState);
 
-            #region [- InFormation for Usage -]
+            #region [- Plugins and status bar -]
             // Plugins are initialised before LoadApplication so the App constructor can use them.
             Popup.Init(this);
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
