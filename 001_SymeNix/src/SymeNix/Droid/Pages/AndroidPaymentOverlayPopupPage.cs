@@ -51,12 +51,12 @@ namespace SymeNix.Droid.Pages
                     return;
 
                 var builder = new CustomTabsIntent.Builder();
-                builder.SetToolbarColor(new Android.Graphics.Color((byte)(Common.Constants.CustomColors.Zaltedex.R * 255), (byte)(Common.Constants.CustomColors.Zaltedex.G * 255), (byte)(Common.Constants.CustomColors.Zaltedex.B * 255), (byte)(255)).ToArgb());
+                builder.SetToolbarColor(new Android.Graphics.Color((byte)(Common.Constants.CustomColors.Zaltedex.R * 255), (byte)(Common.Constants.CustomColors.Zaltedex.G * 255), (byte)(Common.Constants.CustomColors.Zaltedex.B * 255), (byte)255).ToArgb());
                 builder.EnableUrlBarHiding();
 
                 var customTabsIntent = builder.Build();
 
-                if ((int)Android.OS.Build.VERSION.SdkInt > 29)
+                if (Android.OS.Build.VERSION.SdkInt > Android.OS.BuildVersionCodes.Q)
                 {
                     customTabsIntent.Intent.SetFlags(Android.Content.ActivityFlags.NoHistory);
                     customTabsIntent.Intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
