@@ -118,10 +118,10 @@ namespace SymeNix
 			if (!PrismApplicationBase.Current.Container.Resolve<IConnectivityService>().HasInternetAccess)
 				return false;
 
-			var mobileSetingsService = PrismApplicationBase.Current.Container.Resolve<IMobileSettingsService>();
+			var mobileSettingsService = PrismApplicationBase.Current.Container.Resolve<IMobileSettingsService>();
 
-			await mobileSetingsService.GetMobileSettings();
-			var isVerionOutOfDate = false;
+			await mobileSettingsService.GetMobileSettings();
+			var isVersionOutOfDate = false;
 			if (Device.RuntimePlatform == Device.iOS)
 			{
 				try
@@ -129,18 +129,18 @@ namespace SymeNix
 					// iOS compares dotted versions as System.Version, which compares each part as
 					// a number. So a minimum of "1.10" is greater than an app version of "1.9". A
 					// string that cannot be parsed lands in the catch, and the app is not blocked.
-					var currentMinimumVersion = new Version(mobileSetingsService.MobileSettings.IOSMinAppVersion);
+					var currentMinimumVersion = new Version(mobileSettingsService.MobileSettings.IOSMinAppVersion);
 					var currentAppVersion = new Version(VersionTracking.CurrentVersion);
 
 					if (currentMinimumVersion > currentAppVersion)
 					{
-						isVerionOutOfDate = true;
+						isVersionOutOfDate = true;
 					}
 				}
 				catch (Exception ex)
 				{
 					Analytics.TrackEvent($"{nameof(VersionOutOfDate)}: iOS: {ex.GetType()} {ex.Message}");
-					isVerionOutOfDate = false;
+					isVersionOutOfDate = false;
 				}
 			}
 			else
@@ -150,21 +150,21 @@ namespace SymeNix
 					// Android compares whole build numbers as integers, so a minimum of "42"
 					// blocks build "41". A missing or non-numeric value throws, gets logged and
 					// leaves the app unblocked.
-					var currentMinimumVersion = int.Parse(mobileSetingsService.MobileSettings.AndroidMinAppVersion);
+					var currentMinimumVersion = int.Parse(mobileSettingsService.MobileSettings.AndroidMinAppVersion);
 					var currentAppVersion = int.Parse(AppInfo.BuildString);
 
 					if (currentMinimumVersion > currentAppVersion)
 					{
-						isVerionOutOfDate = true;
+						isVersionOutOfDate = true;
 					}
 				}
 				catch (Exception ex)
 				{
 					Analytics.TrackEvent($"{nameof(VersionOutOfDate)}: Android: {ex.GetType()} {ex.Message}");
-					isVerionOutOfDate = false;
+					isVersionOutOfDate = false;
 				}
 			}
-			return isVerionOutOfDate;
+			return isVersionOutOfDate;
 		}
 
 		private static void InitializeAppCenter ()

@@ -6,11 +6,11 @@ namespace SymeNix.Commands
 {
     public sealed class AnalyticsDelegateCommand<T> : DelegateCommand<T>
     {
-        private readonly Action<T> _exectuteMethod;
+        private readonly Action<T> _executeMethod;
 
         public AnalyticsDelegateCommand(Action<T> executeMethod) : base(executeMethod)
         {
-            _exectuteMethod = executeMethod;
+            _executeMethod = executeMethod;
         }
 
         /// <summary>
@@ -19,7 +19,7 @@ namespace SymeNix.Commands
         protected override void Execute(object parameter)
         {
             // Only the method name is tracked; the parameter is left out of the event.
-            Analytics.TrackEvent(_exectuteMethod.Method?.Name);
+            Analytics.TrackEvent(_executeMethod.Method?.Name);
 
             base.Execute(parameter);
         }

@@ -14,7 +14,7 @@ namespace SymeNix.Models
         {
         }
 
-        public Basket(long? offerId = default(long?), string voucherCode = default(string), Guid? cardId = default(Guid?), string cvc = default(string), double? topUpCreditAmount = default(double?), double? voucherAmount = default(double?), double? amountToPay = default(double?), string stripeToken = default(string), string nmae = default(string))
+        public Basket(long? offerId = default(long?), string voucherCode = default(string), Guid? cardId = default(Guid?), string cvc = default(string), double? topUpCreditAmount = default(double?), double? voucherAmount = default(double?), double? amountToPay = default(double?), string stripeToken = default(string), string name = default(string))
         {
             OfferId = offerId;
             VoucherCode = voucherCode;
@@ -24,9 +24,7 @@ namespace SymeNix.Models
             VoucherAmount = voucherAmount;
             AmountToPay = amountToPay;
             StripeToken = stripeToken;
-            // The parameter is spelled nmae, but it fills Name, which serializes as the JSON
-            // member Name. Renaming the parameter would break callers that pass it by name.
-            Name = nmae;
+            Name = name;
         }
     
         /// <summary>

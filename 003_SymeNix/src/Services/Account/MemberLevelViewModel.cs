@@ -16,7 +16,7 @@ namespace SymeNix.Services.Account
 
         public int TanningStreak { get; set; }
 
-        public DateTime? MembershipMembershipLevelAquiredDate { get; set; }
+        public DateTime? MembershipLevelAcquiredDate { get; set; }
 
         public List<MemberStars> MemberStars { get; set; }
 

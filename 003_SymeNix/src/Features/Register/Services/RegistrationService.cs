@@ -193,9 +193,9 @@ namespace SymeNix.Features.Register.Services
                     // Tapping the phone number in the message opens the dialler with a tel: URI.
                     model.SetClickableText("08001234567", new Command(async () => await Launcher.OpenAsync(new Uri("tel://08001234567"))));
 
-                    var errorPopoup = new MessagePopupPage(model);
+                    var errorPopup = new MessagePopupPage(model);
 
-                    await _userInteractionService.ShowPopupAsync(errorPopoup);
+                    await _userInteractionService.ShowPopupAsync(errorPopup);
                 }
             });
 
