@@ -9,8 +9,8 @@ namespace SymeNix.Features.Dashboard
 {
     public partial class CheckOutPage : ContentPage
     {
-        private CheckOutPageViewModel _viewModel { get => bvc; set { if (Object.Equals(bvc, value)) return; bvc = value; OnPropertyChanged(nameof(_viewModel)); } }
-        private CheckOutPageViewModel bvc;
+        private CheckOutPageViewModel _viewModel { get => _viewModelField; set { if (Object.Equals(_viewModelField, value)) return; _viewModelField = value; OnPropertyChanged(nameof(_viewModel)); } }
+        private CheckOutPageViewModel _viewModelField;
 
         public CheckOutPage()
         {

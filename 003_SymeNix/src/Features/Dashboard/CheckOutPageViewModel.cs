@@ -191,7 +191,7 @@ namespace SymeNix.Features.Dashboard {
         /// <summary>
         /// Clearing the token makes FormIsValid reject the wallet path until a new token arrives.
         /// </summary>
-        private void OnStripePaymentValidationFailed(PrismApplicationBase obj) {
+        private void OnStripePaymentValidationFailed(PrismApplicationBase sender) {
             EcommerceService.Basket.StripeToken = String.Empty;
             UserInteractionService.ShowErrorMessagePopupAsync(
                 "The selected payment method failed to validate. Please select another one and try again.");

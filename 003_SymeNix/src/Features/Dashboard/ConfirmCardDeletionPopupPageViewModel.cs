@@ -56,11 +56,11 @@ namespace SymeNix.Features.Dashboard
                     // the main thread for popups and navigation.
                     await Task.Run(async () =>
                     {
-                        var o = await _accountService.DeleteCard(Card.Id);
+                        var response = await _accountService.DeleteCard(Card.Id);
 
                         Device.BeginInvokeOnMainThread(async () =>
                         {
-                            if (o.IsSuccess == false)
+                            if (response.IsSuccess == false)
                             {
                                 await _userInteractionService.ShowFailureMessagePopupAsync(
                                 "There was an error deleting your card.");

@@ -96,13 +96,13 @@ namespace SymeNix.Features.Dashboard
                     // appears.
                     await Task.Run(async () =>
                     {
-                        var o = await _accountService.SetDefaultCardPreference(Card.Id, Card.IsDefault);
+                        var response = await _accountService.SetDefaultCardPreference(Card.Id, Card.IsDefault);
 
                         Device.BeginInvokeOnMainThread(async () =>
                         {
 
                             // On failure the page stays open so the user can retry.
-                            if (o.IsSuccess == false)
+                            if (response.IsSuccess == false)
                             {
                                 await UserInteractionService.ShowFailureMessagePopupAsync(
                                 "There was an error updating your card preferences.");

@@ -24,7 +24,7 @@ namespace SymeNix.Features.Dashboard
         /// Holds the number with spaces removed, as sent to the server; _RefereeMobileNumber holds
         /// the text as typed and bound to the view.
         /// </summary>
-        private string _refereeMobileNumber;
+        private string _refereeMobileNumberWithoutSpaces;
         private readonly IRegistrationService _registrationService;
         private readonly ISettingsService _settingsService;
         private string _RefereeMobileNumber;
@@ -108,8 +108,8 @@ namespace SymeNix.Features.Dashboard
         {
             // Spaces are removed again here because this value is what gets sent, e.g. "07700
             // 900123" becomes "07700900123".
-            _refereeMobileNumber = RefereeMobileNumber.Replace(" ", "");
-            var apiResponse = await _registrationService.ReferAFriendSendSMS(_refereeMobileNumber);
+            _refereeMobileNumberWithoutSpaces = RefereeMobileNumber.Replace(" ", "");
+            var apiResponse = await _registrationService.ReferAFriendSendSMS(_refereeMobileNumberWithoutSpaces);
 
             // Outcome flags are checked in order and the first true one wins; SMSSent is checked
             // before any error flag.
@@ -175,8 +175,8 @@ namespace SymeNix.Features.Dashboard
         private void Validate(List<string> errors)
         {
             // Null input is treated as empty, and spaces are removed before any check.
-            _refereeMobileNumber = (_RefereeMobileNumber ?? "").Replace(" ", "");
-            if (string.IsNullOrWhiteSpace(_refereeMobileNumber))
+            _refereeMobileNumberWithoutSpaces = (_RefereeMobileNumber ?? "").Replace(" ", "");
+            if (string.IsNullOrWhiteSpace(_refereeMobileNumberWithoutSpaces))
             {
                 errors.Add("UK Mobile Number is required");
                 return;
@@ -184,21 +184,21 @@ namespace SymeNix.Features.Dashboard
 
             // The prefix is checked before the length, so "447700900123" fails on the prefix, not
             // the length.
-            if (!_refereeMobileNumber.StartsWith("07"))
+            if (!_refereeMobileNumberWithoutSpaces.StartsWith("07"))
             {
                 errors.Add("UK Mobile Numbers start with 07");
                 return;
             }
 
             // 11 characters after removing spaces, e.g. "07700900123".
-            if (_refereeMobileNumber.Length != 11)
+            if (_refereeMobileNumberWithoutSpaces.Length != 11)
             {
                 errors.Add("Wrong length - UK Mobiles are 11 digits");
                 return;
             }
             // Catches letters or symbols that passed the prefix and length checks, e.g.
             // "07700-90012".
-            if (!_refereeMobileNumber.All(char.IsDigit))
+            if (!_refereeMobileNumberWithoutSpaces.All(char.IsDigit))
             {
                 errors.Add("Numbers only please - UK Mobile Number is required");
             }

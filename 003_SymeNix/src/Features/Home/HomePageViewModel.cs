@@ -99,7 +99,7 @@ namespace SymeNix.Features.Home
             // The short pause lets the progress dialog render before the dashboard navigation
             // starts; without it the dialog may never appear.
             await Task.Delay(100);
-            // The true argument asks the dashboard to load freight for the guest session.
+            // The true argument opens the dashboard for a guest.
             NavigationService.LoadDashboard(true);
             // The dialog is hidden only after LoadDashboard is called; LoadDashboard is not
             // awaited, so it may still be running, and an exception thrown before this line leaves
