@@ -24,7 +24,7 @@ namespace SymeNix.Features.Dashboard
         {
             base.OnAppearing();
 
-            ((Shell.Current?.BindingContext as DashboardShellViewModel))?.UpdateProfile();
+            (Shell.Current?.BindingContext as DashboardShellViewModel)?.UpdateProfile();
         }
     }
 }

@@ -1,3 +1,4 @@
+using SymeNix.Sources;
 using Xamarin.Forms;
 
 namespace SymeNix.Features.Register
@@ -22,6 +23,6 @@ namespace SymeNix.Features.Register
         /// <summary>
         /// Shows the expected day/month/year order while typing, matching the DD/DD/DDDD mask.
         /// </summary>
-        private void DateOfBirth_Focused(object sender, FocusEventArgs e) => DateOfBirth.Placeholder = "dd/MM/yyyy".ToLowerInvariant();
+        private void DateOfBirth_Focused(object sender, FocusEventArgs e) => DateOfBirth.Placeholder = DateConst.PatternFormat.ToLowerInvariant();
     }
 }

@@ -348,8 +348,7 @@ namespace SymeNix.Services.Account
         public async Task<ApiResponse> SaveCard(CreditCardViewModel cardModel)
         {
             // No connectivity check or catch here; exceptions reach the caller.
-            var response = await _apiClient.Account.AddCardAsync(_mapper.Map<CreditCardDetails>(cardModel));
-            return response;
+            return await _apiClient.Account.AddCardAsync(_mapper.Map<CreditCardDetails>(cardModel));
         }
 
         /// <summary>
@@ -359,8 +358,7 @@ namespace SymeNix.Services.Account
         /// <returns>Indication of success</returns>
         public async Task<ApiResponse> DeleteCard(Guid cardId)
         {
-            var response = await _apiClient.Account.RemoveCardAsync(cardId);
-            return response;
+            return await _apiClient.Account.RemoveCardAsync(cardId);
         }
 
         /// <summary>
@@ -371,8 +369,7 @@ namespace SymeNix.Services.Account
         /// <returns>Indication of success</returns>
         public async Task<ApiResponse> SetDefaultCardPreference(Guid cardId, bool isDefault)
         {
-            var response = await _apiClient.Account.SetDefaultCardPreferenceAsync(cardId, isDefault);
-            return response;
+            return await _apiClient.Account.SetDefaultCardPreferenceAsync(cardId, isDefault);
         }
 
         /// <summary>

@@ -104,8 +104,7 @@ namespace SymeNix.Services.Account
         public async Task<ApiResponseListStudioSummary> GetClosestStudiosByPostcode(string postcode)
         {
 
-            var nearestStudios = await _apiClient.Studio.GetClosestStudiosAsync(postcode);
-            return nearestStudios;
+            return await _apiClient.Studio.GetClosestStudiosAsync(postcode);
         }
 
         /// <summary>
